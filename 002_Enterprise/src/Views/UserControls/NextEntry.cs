@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Enterprise.Views.UserControls
+{
+    /// <summary>
+    /// Entry subtype with no members of its own.
+    /// </summary>
+    public class NextEntry : Entry
+    {
+    }
+}
