@@ -262,7 +262,7 @@ namespace DataService
             }
         }
 
-        public virtual async Task<string> PostAsync(string url, object postMessage, string version = "v1", int customTimeout = timeout)
+        public virtual async Task<string> PostAsync(string url, object postMessage = null, string version = "v1", int customTimeout = timeout)
         {
             var data = "";
             try

@@ -45,6 +45,9 @@ namespace Utilities
             States,
             Holidays,
             OrdTrackerId,
+            EmployeeName,
+            Credentials,
+            DeviceId,
         }
 
         #endregion Enums

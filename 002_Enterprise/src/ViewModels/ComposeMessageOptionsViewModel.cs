@@ -31,7 +31,7 @@ namespace Enterprise.ViewModels
         {
 
             //Set up the view for send to section with the stores cached at login
-            List<Enterprise.Models.LoginModel.StoreInfoModel> entry = CacheManager.Instance.GetEntry<List<Enterprise.Models.LoginModel.StoreInfoModel>>(CacheManager.Keys.LoginStores);
+            List<Enterprise.Models.LoginModel.StoreInfoModel> entry = CacheManager.Instance.GetEntry<List<Enterprise.Models.LoginModel.StoreInfoModel>>(CacheManager.Keys.Stores);
             // A null cache entry makes this loop throw, so the login stores must be cached before
             // this view model is built.
             foreach (Enterprise.Models.LoginModel.StoreInfoModel loginModel in (IEnumerable<Enterprise.Models.LoginModel.StoreInfoModel>)entry)

@@ -57,7 +57,7 @@ namespace Enterprise.ViewModels
 		/// </summary>
 		public DashboardViewModel(INavigation navigation, DateTime startDate)
             : base(navigation, App.Service.GetMobileSalesDataAsync(startDate, startDate, startDate.AddDays(-1), startDate.AddDays(-1),
-                CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.refreshEpoch), true))
+                CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt), true))
         {
             SelectedStartDate = startDate;
             SelectedEndDate = startDate;
@@ -85,7 +85,7 @@ namespace Enterprise.ViewModels
         {
             if (data != null && data.DataObjList != null)
             {
-                var storeInfoList = CacheManager.Instance.GetEntry<List<LoginModel.StoreInfoModel>>(CacheManager.Keys.StoreInfo);
+                var storeInfoList = CacheManager.Instance.GetEntry<List<LoginModel.StoreInfoModel>>(CacheManager.Keys.Stores);
                 ColumnHeaders = GetColumnHeaders(App.SettingsConfigArray, GetDateRange(SelectedStartDate, SelectedEndDate));
                 // The config value is taken to count days from 1, while DayOfWeek counts from 0
                 // (Sunday), hence the minus one. With no stores cached, Monday is used.
@@ -410,7 +410,7 @@ namespace Enterprise.ViewModels
             // GoToDashboardOfDate.
             await LoadData(
             App.Service.GetMobileSalesDataAsync(SelectedStartDate, SelectedEndDate, SelectedStartDate.AddDays(-7), SelectedEndDate.AddDays(-7),
-                CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.refreshEpoch), true));
+                CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt), true));
             // Clears the pull-to-refresh indicator once the load has been awaited.
             IsRefreshing = false;
         }
@@ -432,7 +432,7 @@ namespace Enterprise.ViewModels
             CalculatePrevStartAndEndDate(dateRange, startDate, endDate, out var prevStartDate, out var prevEndDate);
             await LoadData(
                 App.Service.GetMobileSalesDataAsync(startDate, endDate, prevStartDate, prevEndDate,
-                CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.refreshEpoch), true));
+                CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt), true));
             SetLoadingState(false);
         }
 

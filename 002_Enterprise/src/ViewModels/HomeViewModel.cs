@@ -52,15 +52,15 @@ namespace Enterprise.ViewModels
             this.email = email;
 
             CacheManager.Instance.AddEntry(CacheManager.Keys.Stores, data.Stores);
-            CacheManager.Instance.AddEntry(CacheManager.Keys.AppConfig, data.Config);
+            CacheManager.Instance.AddEntry(CacheManager.Keys.Config, data.Config);
 
             // A stored value of 0 means no order threshold has been saved yet, so it is set to 1.
             // Above 1, the KPI label shows the threshold in the current culture's currency, e.g.
             // 25 gives "Ords < $25.00" under en-US.
-            decimal maxOrders = CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxValue);
+            decimal maxOrders = CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt);
             if (maxOrders == 0)
             {
-                CacheManager.Instance.AddPersistentEntry(CacheManager.Keys.OrdMaxValue, 1M);
+                CacheManager.Instance.AddPersistentEntry(CacheManager.Keys.OrdMaxAmt, 1M);
             }
             else if (maxOrders > 1) {
                 KPIHelper.ChangeKPIName(App.SettingsConfigArray, "OrdMaxCnt", Constants.KPI.OrdMaxCnt, $"Ords < {maxOrders.ToString("C", System.Globalization.CultureInfo.CurrentCulture)}");

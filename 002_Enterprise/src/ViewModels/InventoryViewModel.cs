@@ -50,7 +50,7 @@ namespace Enterprise.ViewModels
                 DataIsAvailable = true;
                 // SingleOrDefault throws if more than one cached store has this ID; the result is
                 // not used further here.
-                var info = CacheManager.Instance.GetEntry<List<LoginModel.StoreInfoModel>>(CacheManager.Keys.LoginResp).SingleOrDefault(x => x.ID == storeId);
+                var info = CacheManager.Instance.GetEntry<List<LoginModel.StoreInfoModel>>(CacheManager.Keys.Stores).SingleOrDefault(x => x.ID == storeId);
 
                 var presentation = new InventoryPresentationModel(data);
                 var grouping = presentation.InventoryList.GroupBy(x => x.LocName);

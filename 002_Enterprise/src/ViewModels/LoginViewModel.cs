@@ -114,7 +114,7 @@ namespace Enterprise.ViewModels
                     DependencyService.Get<IAccountManager>().DeleteCredentials();
                 }
 
-                CacheManager.Instance.AddEntry(CacheManager.Keys.UserEmail, Email);
+                CacheManager.Instance.AddEntry(CacheManager.Keys.Email, Email);
                 await navigationHelper.NavigateTo(new HomePage(Data, Email));
             }
             else if (!LoginIncorrect)

@@ -17,7 +17,7 @@ namespace Enterprise.ViewModels
     /// </summary>
     class MessageDetailsViewModel : CLENavigationViewModel<MessageDetailsPresentationModel>
     {
-        public MessageDetailsViewModel(INavigation navigation, DateTime sendTime) : base(navigation, (App.Service.GetMailDetailsAsync(CacheManager.Instance.GetEntry<string>(CacheManager.Keys.UserEmail), sendTime)))
+        public MessageDetailsViewModel(INavigation navigation, DateTime sendTime) : base(navigation, (App.Service.GetMailDetailsAsync(CacheManager.Instance.GetEntry<string>(CacheManager.Keys.Email), sendTime)))
         {
             IsSentMailDetails = true;
         }

@@ -39,9 +39,9 @@ namespace Enterprise.ViewModels
             // Each command builds a new first-page request of 5 mails for the cached user email,
             // and the request starts when the command runs.
             InboxCommand = buttonHelper.CreateAsyncCommand(
-                () => navigationHelper.NavigateTo(new MessagesPage(true, App.Service.GetInboxMailsAsync(new GetMailsReq() { Email = CacheManager.Instance.GetEntry<string>(CacheManager.Keys.UserEmail), CurrentPage = 1, PageSize = 5, TotalRecords = 0, UnReadMails = 0}))));
+                () => navigationHelper.NavigateTo(new MessagesPage(true, App.Service.GetInboxMailsAsync(new GetMailsReq() { Email = CacheManager.Instance.GetEntry<string>(CacheManager.Keys.Email), CurrentPage = 1, PageSize = 5, TotalRecords = 0, UnReadMails = 0}))));
             SentCommand = buttonHelper.CreateAsyncCommand(
-                () => navigationHelper.NavigateTo(new MessagesPage(false, App.Service.GetMailAsync(new GetMailsReq() { Email = CacheManager.Instance.GetEntry<string>(CacheManager.Keys.UserEmail), CurrentPage = 1, PageSize = 5, TotalRecords = 0, UnReadMails = 0}))));
+                () => navigationHelper.NavigateTo(new MessagesPage(false, App.Service.GetMailAsync(new GetMailsReq() { Email = CacheManager.Instance.GetEntry<string>(CacheManager.Keys.Email), CurrentPage = 1, PageSize = 5, TotalRecords = 0, UnReadMails = 0}))));
             ComposeCommand = buttonHelper.CreateAsyncCommand(
                 () => navigationHelper.NavigateTo(new ComposeMessageOptionsPage()));
         }

@@ -27,7 +27,7 @@ namespace Enterprise.ViewModels
         /// The email is read from the cache when this object is created, so login must have stored
         /// it first.
         /// </summary>
-        private GetMailsReq mailReq = new GetMailsReq() { Email = CacheManager.Instance.GetEntry<string>(CacheManager.Keys.UserEmail), CurrentPage = 1, PageSize = 5, TotalRecords = 0, UnReadMails = 0 };
+        private GetMailsReq mailReq = new GetMailsReq() { Email = CacheManager.Instance.GetEntry<string>(CacheManager.Keys.Email), CurrentPage = 1, PageSize = 5, TotalRecords = 0, UnReadMails = 0 };
 
         public MessagesViewModel(INavigation navigation, bool inboxIsSelected, Task<MessagesPresentationModel> messagesTask) : base(navigation, messagesTask)
         {

@@ -52,7 +52,7 @@ namespace Enterprise.ViewModels
         {
             // Caches the whole store's payroll so other employees can reuse it through the
             // data-taking constructor without another fetch.
-            CacheManager.Instance.AddEntry(CacheManager.Keys.WeeklyPayrollDetails, data);
+            CacheManager.Instance.AddEntry(CacheManager.Keys.PayrollDetails, data);
             InitializeEmployeeData(empKey);
         }
 

@@ -99,7 +99,7 @@ namespace Enterprise.ViewModels
             }
             // decimal.Parse throws on empty or non-numeric text, which aborts the save before the
             // properties are written to disk.
-            await CacheManager.Instance.AddPersistentEntry(CacheManager.Keys.OrdersMaxAmt, decimal.Parse(OrdMaxAmt));
+            await CacheManager.Instance.AddPersistentEntry(CacheManager.Keys.OrdMaxAmt, decimal.Parse(OrdMaxAmt));
             await Application.Current.SavePropertiesAsync();
             // The title is formatted as currency in the current culture; a threshold of 25 gives
             // "Ords < $25.00" under en-US.
@@ -117,7 +117,7 @@ namespace Enterprise.ViewModels
             // order was last saved.
             SettingsArray = new ObservableCollection<SettingsPresentationItem>((new SettingsItemModelTransformer()).TransformList(App.SettingsConfigArray));
             // Shows the persisted threshold as plain decimal text, for example 25 becomes "25".
-            OrdMaxAmt = CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdersMaxAmt).ToString();
+            OrdMaxAmt = CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt).ToString();
         }
 
         protected override void InitializeCommands()

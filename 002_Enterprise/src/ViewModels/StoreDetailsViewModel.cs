@@ -126,7 +126,7 @@ namespace Enterprise.ViewModels
                 new OrdersPage(
                     StoreData.Store.StoreID,
                     true,
-                    App.Service.GetOrderInfoAsync(StoreData.Store.StoreID, StartDate, EndDate, Service.OrdInfoType.OrdMaxAmt, CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdersMaxAmt), true)
+                    App.Service.GetOrderInfoAsync(StoreData.Store.StoreID, StartDate, EndDate, Service.OrdInfoType.OrdMaxAmt, CacheManager.Instance.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt), true)
                 )),
                     () => { return StoreData.MaxOrdCnt > 0; });
 

@@ -22,7 +22,7 @@ namespace Enterprise.ViewModels.ReportViewModels
             this.netSales = netSales;
 
             // Convert.ToBoolean throws if the configuration value is not a recognizable boolean.
-            var laborShow = Convert.ToBoolean(CacheManager.Instance.GetEntry<LoginModel.ConfigObj>(CacheManager.Keys.Configuration).M_SHOW_LABOR);
+            var laborShow = Convert.ToBoolean(CacheManager.Instance.GetEntry<LoginModel.ConfigObj>(CacheManager.Keys.Config).M_SHOW_LABOR);
 
             // A zero width collapses the amount column when labor amounts are not to be shown. A
             // star width lets it share the remaining space.

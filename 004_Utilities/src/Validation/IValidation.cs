@@ -1,0 +1,7 @@
+namespace Utilities.Validation
+{
+    public interface IValidation<T>
+    {
+        bool IsValid(T input);
+    }
+}
