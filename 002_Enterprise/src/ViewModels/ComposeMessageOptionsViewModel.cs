@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using Enterprise.Views;
 using MVVMHelper;
 using Utilities;
@@ -50,7 +50,7 @@ namespace Enterprise.ViewModels
         protected override void InitializeCommands()
         {
             //Setup the compose button helper so that it refreshes the commands' executable state. 
-            UIHelpers.ButtonHelper buttonHelper = new UIHelpers.ButtonHelper(() =>
+            ButtonHelper buttonHelper = new ButtonHelper(() =>
             {
                 // Re-evaluates whether Compose can run, using the same rule: at least one store
                 // and a type picked.

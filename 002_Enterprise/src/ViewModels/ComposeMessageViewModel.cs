@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using System.Windows.Input;
 using System.Threading.Tasks;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using Enterprise.Models;
 using Utilities;
 using Enterprise.Views;

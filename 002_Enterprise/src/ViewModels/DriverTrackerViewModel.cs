@@ -1,7 +1,7 @@
 using Enterprise.Models;
 using Enterprise.Models.DriverModels;
 using Enterprise.Models.Enums;
-using Enterprise.Models.LoginModel;
+using static Enterprise.Models.LoginModel;
 using Enterprise.Models.Req;
 using Enterprise.Models.Rsp;
 using Enterprise.Views;

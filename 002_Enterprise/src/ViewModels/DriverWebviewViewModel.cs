@@ -1,4 +1,3 @@
-using Enterprise.Models.LoginModel;
 using MVVMHelper;
 using System;
 using System.Windows.Input;

@@ -7,8 +7,7 @@ using Enterprise.Views;
 using Enterprise.Models.Req;
 using Enterprise.Models.Rsp;
 using Utilities.Extensions;
-using Enterprise.Models.ModelPartials.Enums;
-using Enterprise.Models.MobileSalesPresentationModel;
+using static Enterprise.Models.MobileSalesPresentationModel;
 
 namespace Enterprise.ViewModels
 {

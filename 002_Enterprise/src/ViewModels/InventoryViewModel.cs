@@ -1,10 +1,9 @@
 using Enterprise.Models;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using MVVMHelper;
 using System;
 using System.Linq;
 using Utilities;
-using Utilities.Behaviors;
 using Utilities.Extensions;
 using Utilities.UIHelpers;
 using System.Collections.ObjectModel;
@@ -15,7 +14,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Enterprise.Utils.DependencyServices;
 using Enterprise.Views;
-using Enterprise.Factories;
 
 namespace Enterprise.ViewModels
 {

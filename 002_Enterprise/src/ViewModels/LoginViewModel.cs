@@ -1,8 +1,6 @@
 using Enterprise.Models;
-using Enterprise.Services.Service;
 using MVVMHelper;
 using System;
-using Utilities.Behaviors;
 using Utilities.UIHelpers;
 using Utilities.Validation;
 using Xamarin.Forms;
@@ -11,8 +9,6 @@ using Enterprise.Utils.DependencyServices;
 using Enterprise.Views;
 using Enterprise.Services;
 using Utilities;
-using Enterprise.CustomControls;
-using Utilities.Resources.CustomLinkLabel;
 using System.Windows.Input;
 
 namespace Enterprise.ViewModels

@@ -1,10 +1,9 @@
 using Enterprise.Models;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using MVVMHelper;
 using System;
 using System.Linq;
 using Utilities;
-using Utilities.Behaviors;
 using Utilities.UIHelpers;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -1,12 +1,10 @@
 using Enterprise.Models;
 using MVVMHelper;
-using Utilities.Behaviors;
-using Utilities.Resources.OSNotification;
 using Utilities.UIHelpers;
 using Xamarin.Forms;
 using Enterprise.Views;
 using Utilities;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using System.Windows.Input;
 
 namespace Enterprise.ViewModels

@@ -1,5 +1,5 @@
 using Enterprise.Models;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using Enterprise.Views;
 using MVVMHelper;
 using System;
@@ -7,10 +7,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Utilities;
-using Utilities.Behaviors;
-using Utilities.Exceptions;
 using Utilities.Extensions;
-using Utilities.Resources.OSNotification;
 using Utilities.UIHelpers;
 using Xamarin.Forms;
 

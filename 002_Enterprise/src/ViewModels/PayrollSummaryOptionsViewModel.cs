@@ -8,7 +8,7 @@ using Enterprise.Views;
 using Utilities.UIHelpers;
 using Xamarin.Forms;
 using Enterprise.Models;
-using Enterprise.Models.LoginModel;
+using static Enterprise.Models.LoginModel;
 
 namespace Enterprise.ViewModels
 {
@@ -52,7 +52,7 @@ namespace Enterprise.ViewModels
         }
         private void ChangeCanExecuteCommands()
         {
-            GetPayrollCommand.ChangeCanExecute();
+            ((Command)GetPayrollCommand).ChangeCanExecute();
         }
         #endregion
         #region Public

@@ -83,8 +83,8 @@ namespace Enterprise.ViewModels
         }
         private void ChangeCanExecuteCommands()
         {
-            SelectEmployeeCommand.ChangeCanExecute();
-            LogoutCommand.ChangeCanExecute();
+            ((Command)SelectEmployeeCommand).ChangeCanExecute();
+            ((Command)LogoutCommand).ChangeCanExecute();
         }
         #endregion
         #region Public

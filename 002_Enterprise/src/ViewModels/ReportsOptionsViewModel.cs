@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Enterprise.Models.LoginModel;
+using static Enterprise.Models.LoginModel;
 using Enterprise.Utils;
 using Enterprise.Views;
 using MVVMHelper;
@@ -73,7 +73,7 @@ namespace Enterprise.ViewModels
 
         private void ChangeCanExecuteCommands()
         {
-            GetSalesReportsCommand.ChangeCanExecute();
+            ((Command)GetSalesReportsCommand).ChangeCanExecute();
         }
         #endregion
         #region Public
@@ -209,7 +209,7 @@ namespace Enterprise.ViewModels
             {
                 selectedStoreNumbers.Add(SelectedStore.StoreNumber);
 			}
-			GetSalesReportsCommand.ChangeCanExecute();
+			((Command)GetSalesReportsCommand).ChangeCanExecute();
 			SelectedStore.ShowSelected = !SelectedStore.ShowSelected;
 			// Clearing the selection lets the same row be tapped again to untoggle it.
 			SelectedStore = null;
@@ -229,7 +229,7 @@ namespace Enterprise.ViewModels
 			{
 				s.ShowSelected = false;
 			}
-			GetSalesReportsCommand.ChangeCanExecute();
+			((Command)GetSalesReportsCommand).ChangeCanExecute();
         }
 
         public ICommand GetSalesReportsCommand { get; private set; }

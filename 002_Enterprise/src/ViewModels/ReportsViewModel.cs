@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Enterprise.Models.MobileSalesPresentationModel;
+using static Enterprise.Models.MobileSalesPresentationModel;
 using Enterprise.Views.ReportViews;
 using MVVMHelper;
 using Utilities.UIHelpers;

@@ -1,6 +1,6 @@
 using Enterprise.Models;
 using Enterprise.Services;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using Enterprise.Views;
 using MVVMHelper;
 using System;

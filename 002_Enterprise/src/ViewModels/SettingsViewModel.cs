@@ -1,4 +1,4 @@
-using App;
+using static Enterprise.App;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

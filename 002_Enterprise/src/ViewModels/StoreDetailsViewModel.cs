@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using App;
 using MVVMHelper;
 using Utilities;
 using Utilities.UIHelpers;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Enterprise.Models.LoginModel;
+using static Enterprise.Models.LoginModel;
 using Enterprise.ViewModels;
 
 namespace Enterprise.Views

@@ -1,4 +1,4 @@
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using System;
 using System.Collections.Generic;
 using Enterprise.Utils.ModelTransformers;

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using MVVMHelper;
 using Utilities;
-using App;
 using Xamarin.Forms;
 using Enterprise.Models;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using Enterprise.Utils.ModelTransformers;
 
 namespace Enterprise.ViewModels.ReportViewModels

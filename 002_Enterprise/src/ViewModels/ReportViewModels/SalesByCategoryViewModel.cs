@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Utilities;
-using App;
 using Xamarin.Forms;
 using Enterprise.Models;
 using MVVMHelper;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 
 namespace Enterprise.ViewModels.ReportViewModels
 {

@@ -1,10 +1,9 @@
 using System;
 using System.Windows.Input;
 using Utilities;
-using App;
 using Enterprise.Models;
 using MVVMHelper;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 using System.Collections.Generic;
 using Enterprise.Views;
 using Utilities.UIHelpers;

@@ -4,9 +4,8 @@ using System.Windows.Input;
 using Utilities;
 using Xamarin.Forms;
 using MVVMHelper;
-using App;
 using Enterprise.Models;
-using Enterprise.Services.Service;
+using static Enterprise.Services.Service;
 
 namespace Enterprise.ViewModels.ReportViewModels
 {

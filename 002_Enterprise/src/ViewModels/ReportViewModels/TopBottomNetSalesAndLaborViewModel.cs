@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Utilities;
 using Xamarin.Forms;
-using App;
 using Enterprise.Models;
 using MVVMHelper;
 

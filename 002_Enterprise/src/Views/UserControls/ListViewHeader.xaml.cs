@@ -1,4 +1,4 @@
-using Enterprise.Models.MobileSalesPresentationModel;
+using static Enterprise.Models.MobileSalesPresentationModel;
 using Enterprise.Utils;
 using System.Collections.Generic;
 using System.Reflection;
