@@ -68,8 +68,9 @@ namespace Enterprise.ViewModels
         private async Task Login()
         {
             // Manual login uses the primary endpoint with email and password. Auto-login below
-            // uses a different endpoint with the token.
-            string restUrl = "https://api-primary.example/api/";
+            // uses a different endpoint with the token. The setting ENTERPRISE_API_URL, when set,
+            // replaces both.
+            string restUrl = Environment.GetEnvironmentVariable("ENTERPRISE_API_URL") ?? "https://api-primary.example/api/";
             EnterpriseRepository repository = new EnterpriseRepository(restUrl, Email, Password);
             await LoginAsync(repository, false, RememberLogin);
         }
@@ -127,7 +128,7 @@ namespace Enterprise.ViewModels
             if (authToken != string.Empty)
             {
                 SetLoginFieldsIfRemembered();
-                EnterpriseRepository repository = new EnterpriseRepository("https://api-secondary.example/api/", authToken);
+                EnterpriseRepository repository = new EnterpriseRepository(Environment.GetEnvironmentVariable("ENTERPRISE_API_URL") ?? "https://api-secondary.example/api/", authToken);
                 await LoginAsync(repository, true, RememberLogin);
             }
         }
