@@ -67,11 +67,13 @@ namespace Phone
 
         public void Invoke(Action a) => Invoke(() => { a(); return true; });
 
+        /// <summary>When the main thread last ran or was given something (Stopwatch ticks).</summary>
+        public long LastActivity => Interlocked.Read(ref lastActivity);
+
         /// <summary>True when nothing is queued or running and nothing was posted for quietMs.</summary>
         public bool IsIdle(int quietMs)
         {
-            var quiet = (Stopwatch.GetTimestamp() - Interlocked.Read(ref lastActivity)) * 1000 / Stopwatch.Frequency;
-            return queue.Count == 0 && running == 0 && quiet >= quietMs;
+            return queue.Count == 0 && running == 0 && HttpWatcher.Since(LastActivity) >= quietMs;
         }
 
         void Run()
@@ -95,6 +97,11 @@ namespace Phone
     {
         public static int InFlight;
 
+        /// <summary>When the last answer arrived (Stopwatch ticks).</summary>
+        public static long LastStop;
+
+        public static long Since(long timestamp) => (Stopwatch.GetTimestamp() - timestamp) * 1000 / Stopwatch.Frequency;
+
         public void OnNext(DiagnosticListener listener)
         {
             if (listener.Name == "HttpHandlerDiagnosticListener")
@@ -106,7 +113,11 @@ namespace Phone
         public void OnNext(KeyValuePair<string, object> e)
         {
             if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref InFlight);
-            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref InFlight);
+            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                Interlocked.Exchange(ref LastStop, Stopwatch.GetTimestamp());
+                Interlocked.Decrement(ref InFlight);
+            }
         }
 
         public void OnCompleted() { }

@@ -113,18 +113,23 @@ namespace Phone
         }
 
         /// <summary>
-        /// Waits until the app has nothing left to do: its main thread is quiet and no request is
-        /// in flight (at most timeoutMs).
+        /// Waits until the app has nothing left to do: no request is in flight, the main thread
+        /// has taken up the last answer (or 2 s passed since it came) and is quiet (at most
+        /// timeoutMs).
         /// </summary>
         public void Settle(int timeoutMs = 30000)
         {
             var watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < timeoutMs && !(HttpWatcher.InFlight == 0 && loop.IsIdle(150)))
+            while (watch.ElapsedMilliseconds < timeoutMs && !(HttpWatcher.InFlight == 0 && loop.IsIdle(150)
+                && (loop.LastActivity > HttpWatcher.LastStop || HttpWatcher.Since(HttpWatcher.LastStop) > 2000)))
             {
                 Thread.Sleep(20);
             }
             loop.Invoke(EnablePlatform);
         }
+
+        /// <summary>Runs action on the phone's main thread, as the app's own code runs.</summary>
+        public void Invoke(Action action) => loop.Invoke(action);
 
         /// <summary>The current page as text; numbers in brackets name the controls.</summary>
         public string Render()

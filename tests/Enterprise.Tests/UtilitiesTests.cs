@@ -30,6 +30,20 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void PersistentEntriesKeepTheirTypeInTheApplicationProperties()
+        {
+            using var session = new AppSession();
+            var cache = CacheManager.Instance;
+            session.Screen.Invoke(() => cache.AddPersistentEntry(CacheManager.Keys.OrdMaxAmt, 25M));
+            session.Screen.Settle();
+            Assert.Equal(25M, cache.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt));
+            Assert.Equal(0, cache.GetPersistentEntry<int>(CacheManager.Keys.OrdMaxAmt));
+            Assert.Equal(25M, Xamarin.Forms.Application.Current.Properties["OrdMaxAmt"]);
+            session.Screen.Invoke(() => cache.RemovePersistentEntry(CacheManager.Keys.OrdMaxAmt));
+            Assert.Equal(0M, cache.GetPersistentEntry<decimal>(CacheManager.Keys.OrdMaxAmt));
+        }
+
+        [Fact]
         public async Task ButtonHelperCommandsGateEachOtherWhileOneRuns()
         {
             var running = new TaskCompletionSource<bool>();
