@@ -163,14 +163,6 @@ namespace EnterpriseApi
         public decimal Comp { get; set; }
         public decimal Grat { get; set; }
         public decimal Mileage { get; set; }
-
-        /// <summary>
-        /// Hours worked; an open punch counts up to now. A punch that starts after now counts 0.
-        /// </summary>
-        public double HoursUntil(DateTime now)
-        {
-            return Math.Max(0, ((OutTime ?? now) - InTime).TotalHours);
-        }
     }
 
     /// <summary>

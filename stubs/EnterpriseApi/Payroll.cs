@@ -196,18 +196,17 @@ namespace EnterpriseApi
         }
 
         /// <summary>
-        /// A closed punch ends at its OutTime. An open one counts up to now, but no later than the
-        /// store's close on its business date (so a later run does not count days of work) and no
-        /// earlier than its InTime.
+        /// A punch ends at its OutTime, an open one at the store's close on its business date (so
+        /// a later run does not count days of work); either counts no later than now (a shift
+        /// still to come counts nothing) and no earlier than its InTime.
         /// </summary>
-        static DateTime EndOf(Punch punch, DateTime now, int closeHour)
+        public static DateTime EndOf(Punch punch, DateTime now, int closeHour)
         {
-            if (punch.OutTime != null)
+            var end = punch.OutTime ?? punch.BizDate.Date.AddHours(closeHour);
+            if (now < end)
             {
-                return punch.OutTime.Value;
+                end = now;
             }
-            var close = punch.BizDate.Date.AddHours(closeHour);
-            var end = now < close ? now : close;
             return end > punch.InTime ? end : punch.InTime;
         }
     }

@@ -94,14 +94,11 @@ namespace EnterpriseApi
         }
 
         /// <summary>
-        /// Hours of a punch, rounded to 2. An open punch counts up to now, but no later than the
-        /// close (Settings.CloseHour) of its business date.
+        /// Hours of a punch up to its end as payroll counts it (Payroll.EndOf), rounded to 2.
         /// </summary>
         static double HoursOf(ApiData data, Punch punch, DateTime now)
         {
-            var close = punch.BizDate.Date.AddHours(data.Settings.CloseHour);
-            var end = punch.OutTime ?? (now < close ? now : close);
-            return Math.Round(Math.Max(0, (end - punch.InTime).TotalHours), 2);
+            return Math.Round((Payroll.EndOf(punch, now, data.Settings.CloseHour) - punch.InTime).TotalHours, 2);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -287,6 +288,8 @@ namespace Phone
             Directory.CreateDirectory(dataFolder);
             if (loop == null)
             {
+                // The phone's region: US English (money as $).
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
                 loop = new MainLoop();
                 DiagnosticListener.AllListeners.Subscribe(new HttpWatcher());
                 Device.PlatformServices = new PlatformServices(loop);
