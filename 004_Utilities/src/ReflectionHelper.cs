@@ -11,7 +11,7 @@ namespace Utilities
     {
         public static bool IsCollection(this Type type)
         {
-            return type.IsGenericParameter && type.GetTypeInfo().IsSubclassOf(typeof(IEnumerable));
+            return type.GetTypeInfo().IsGenericType && typeof(IEnumerable).GetTypeInfo().IsAssignableFrom(type.GetTypeInfo());
         }
 
 

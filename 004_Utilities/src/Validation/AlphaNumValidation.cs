@@ -14,7 +14,7 @@ namespace Utilities.Validation
             try
             {
                 return !(string.IsNullOrEmpty(input)) &&
-                    Regex.Match(input, @"^[A-Za-z0-9 '-.]+$", RegexOptions.IgnoreCase, System.TimeSpan.FromMilliseconds(250)).Success;
+                    Regex.Match(input, @"^[A-Za-z0-9 '\-.]+$", RegexOptions.IgnoreCase, System.TimeSpan.FromMilliseconds(250)).Success;
             }
             catch (RegexMatchTimeoutException)
             {
