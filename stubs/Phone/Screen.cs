@@ -114,14 +114,14 @@ namespace Phone
 
         /// <summary>
         /// Waits until the app has nothing left to do: no request is in flight, the main thread
-        /// has taken up the last answer (or 2 s passed since it came) and is quiet (at most
+        /// has taken up the last answer (or 5 s passed since it came) and is quiet (at most
         /// timeoutMs).
         /// </summary>
         public void Settle(int timeoutMs = 30000)
         {
             var watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < timeoutMs && !(HttpWatcher.InFlight == 0 && loop.IsIdle(150)
-                && (loop.LastActivity > HttpWatcher.LastStop || HttpWatcher.Since(HttpWatcher.LastStop) > 2000)))
+                && (loop.LastActivity > HttpWatcher.LastStop || HttpWatcher.Since(HttpWatcher.LastStop) > 5000)))
             {
                 Thread.Sleep(20);
             }
@@ -367,18 +367,31 @@ namespace Phone
             Settle();
         }
 
-        /// <summary>Taps the first control whose text contains text (renders first).</summary>
-        public void Tap(string text)
+        /// <summary>
+        /// Renders until a control whose text contains text shows (as a user waits for it, at
+        /// most 5 s) and gives its number.
+        /// </summary>
+        int Await(string text)
         {
-            Render();
-            Tap(Find(text));
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                Render();
+                try { return Find(text); }
+                catch (ArgumentException) when (watch.ElapsedMilliseconds < 5000) { Thread.Sleep(100); }
+            }
         }
 
-        /// <summary>Types into the first control whose text contains label (renders first).</summary>
+        /// <summary>Taps the first control whose text contains text.</summary>
+        public void Tap(string text)
+        {
+            Tap(Await(text));
+        }
+
+        /// <summary>Types into the first control whose text contains label.</summary>
         public void Type(string label, string text)
         {
-            Render();
-            Type(Find(label), text);
+            Type(Await(label), text);
         }
 
         /// <summary>The phone's back button: closes the top modal page, else pops a page.</summary>
