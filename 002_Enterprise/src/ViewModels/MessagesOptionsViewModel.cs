@@ -22,9 +22,10 @@ namespace Enterprise.ViewModels
 
         protected override void InitializeBindableProperties(MessagesModel data)
         {
-            // InboxUnreadIsVisible raises no change notification, so only a value set before
-            // binding reaches the view.
+            // InboxUnreadIsVisible raises no change notification of its own, so it is raised here
+            // for the view that was bound before the count came.
             InboxUnreadIsVisible = data.UnReadMails > 0;
+            OnPropertyChanged(nameof(InboxUnreadIsVisible));
         }
 
         protected override void InitializeCommands()

@@ -60,6 +60,10 @@ namespace Enterprise.ViewModels
 
             ComposeCommand = buttonHelper.CreateAsyncCommand(
                 () => navigationHelper.NavigateTo(new Views.ComposeMessageOptionsPage()));
+            InboxCommand = buttonHelper.CreateAsyncCommand(
+                () => GetInbox());
+            SentCommand = buttonHelper.CreateAsyncCommand(
+                () => GetSent());
             DeleteCommand = buttonHelper.CreateAsyncCommand(
                 (MessagesPresentationModel.MailObj m) => DeleteMail(m));
             MarkAsReadCommand = buttonHelper.CreateAsyncCommand(

@@ -35,10 +35,15 @@ namespace MVVMHelper
             }
         }
 
+        /// <summary>
+        /// This helper's page may leave the stack on the way home, and its navigation with it, so
+        /// the page is pushed through the root page's navigation, which stays.
+        /// </summary>
         public async Task NavigateToHome(Page page)
         {
+            var root = navigation.NavigationStack[0].Navigation;
             await NavigateToHome();
-            await NavigateTo(page);
+            await root.PushAsync(page);
         }
     }
 }
