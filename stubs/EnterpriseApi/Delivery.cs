@@ -8,9 +8,9 @@ namespace EnterpriseApi
 {
     /// <summary>
     /// delivery/GetDeliveryDrivers: a store's drivers on a business date with their trips, late
-    /// and delivered counts, and the summary KPIs. The drivers' and trips' times of day are put on
-    /// the requested date (within the data window) and read as of now: today shows what has
-    /// happened so far, a past day shows the whole day, a later day has nothing yet.
+    /// and delivered counts, and the summary KPIs. The trips' times of day are put on the
+    /// requested date (any date, as the tracker always asks for today) and read as of now: today
+    /// shows what has happened so far, a past day shows the whole day, a later day has no trips yet.
     /// </summary>
     public static class Delivery
     {
@@ -111,9 +111,8 @@ namespace EnterpriseApi
         }
 
         /// <summary>
-        /// The drivers whose shift has started by then, each with the trips started by then;
-        /// Success false with a message for a store that is not the user's or a date with no
-        /// drivers.
+        /// The store's drivers, each with the trips started by then; Success false with a message
+        /// for a store that is not the user's or has no drivers.
         /// </summary>
         static object GetDeliveryDrivers(ApiRequest request)
         {
@@ -130,14 +129,10 @@ namespace EnterpriseApi
             var asOf = ApiData.Now < date.AddDays(1) ? ApiData.Now : date.AddDays(1);
             var promise = data.Settings.PromiseMinutes;
 
-            var drivers = new List<DriverAnswer>();
-            if (date >= data.Window.From && date <= data.Window.To)
-            {
-                drivers = data.Drivers
-                    .Where(d => d.StoreID == store.ID && ApiData.TimeOn(date, d.ShiftStart) <= asOf)
-                    .Select(d => MakeDriver(data, d, date, asOf, promise))
-                    .ToList();
-            }
+            var drivers = data.Drivers
+                .Where(d => d.StoreID == store.ID)
+                .Select(d => MakeDriver(data, d, date, asOf, promise))
+                .ToList();
             if (drivers.Count == 0)
             {
                 return NoDrivers("No drivers dispatched at " + store.Name + " on " + date.ToString("MM-dd-yyyy", CultureInfo.InvariantCulture));

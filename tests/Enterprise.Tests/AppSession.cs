@@ -44,10 +44,18 @@ namespace Enterprise.Tests
             Screen.Tap("(Login)");
         }
 
-        /// <summary>Asserts the screen shows every one of texts.</summary>
+        /// <summary>
+        /// Asserts the screen shows every one of texts, waiting up to 5 s for them, as a user
+        /// waits for a slow answer.
+        /// </summary>
         public string Shows(params string[] texts)
         {
             var text = Text;
+            for (int i = 0; i < 50 && !texts.All(text.Contains); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                text = Text;
+            }
             foreach (var expected in texts) Assert.Contains(expected, text);
             return text;
         }

@@ -18,6 +18,10 @@ namespace Enterprise.Views
 
             BindingContext = viewModel;
 
+            // The web view's properties are not bindable from XAML, so they are set here.
+            MapView.SourceUri = viewModel.Source_URL;
+            MapView.ViewIsVisible = true;
+
             Title = "Map";
         }
     }
