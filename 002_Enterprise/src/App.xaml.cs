@@ -87,10 +87,11 @@ namespace Enterprise
                     break;
             }
 
-            // The allowed property keys are every order key, every name and the device id.
-            // Anything else counts as stale.
+            // The allowed property keys are every order key, every name, the device id and the
+            // small-order threshold. Anything else counts as stale.
             List<string> keys = SettingsOrderAndName.Keys.Concat(SettingsOrderAndName.Values).ToList();
             keys.Add(CacheManager.Keys.DeviceId.ToString());
+            keys.Add(CacheManager.Keys.OrdMaxAmt.ToString());
             List<string> removedKeys = Current.Properties.Keys.Except(keys).ToList();
 
             // Any missing name or stale key resets every setting to the defaults below, discarding

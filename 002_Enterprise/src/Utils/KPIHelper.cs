@@ -43,8 +43,10 @@ namespace Enterprise.Utils
             {
                 setting.Name = newName;
             }
-            typeof(Constants.KPI).GetField(kpiField, BindingFlags.Public | BindingFlags.Static).SetValue(null, newName);
+            // The lookup is read before the field changes: KPIPropertyNames is built from the field
+            // when first used, which may be now.
             Constants.KPIPropertyNames[newName] = Constants.KPIPropertyNames[oldName];
+            typeof(Constants.KPI).GetField(kpiField, BindingFlags.Public | BindingFlags.Static).SetValue(null, newName);
         }
     }
 }

@@ -22,7 +22,8 @@ namespace Enterprise.ViewModels
         #region Fields
         private bool onGroupPage;
         private bool groupStoresShown;
-        private DateTime currentBizDate = DateTime.Today;
+        // Before 7 in the morning the business day is still yesterday, as in the date bar.
+        private DateTime currentBizDate = DateTime.Now.Hour < 7 ? DateTime.Today.AddDays(-1) : DateTime.Today;
         private DateTime previousStartDate;
         private DateTime previousEndDate;
 

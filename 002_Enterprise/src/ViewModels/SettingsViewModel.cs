@@ -31,7 +31,7 @@ namespace Enterprise.ViewModels
         {
             get
             {
-                if (settingsArray == null)
+                if (settingsArray != null)
                 {
                     return new ObservableCollection<SettingsPresentationItem>(settingsArray.Where(x => !x.HideRow));
                 }

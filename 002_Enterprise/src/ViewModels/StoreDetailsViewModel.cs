@@ -144,6 +144,9 @@ namespace Enterprise.ViewModels
             ((Command)NetSalesCommand).ChangeCanExecute();
             ((Command)LaborCommand).ChangeCanExecute();
             ((Command)LaborPercentageCommand).ChangeCanExecute();
+            ((Command)OpenOrdersCommand).ChangeCanExecute();
+            ((Command)OrdMaxCntCommand).ChangeCanExecute();
+            ((Command)ClockedInCommand).ChangeCanExecute();
         }
     }
 }

@@ -1,6 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Enterprise.ViewModels;
+using Enterprise.Utils;
 using static Enterprise.Models.MobileSalesPresentationModel;
 
 namespace Enterprise.Views
@@ -19,6 +20,13 @@ namespace Enterprise.Views
             BindingContext = viewModel;
 
             Title = "Group Details";
+
+            // The previous-period and small-order names follow the date range and the threshold,
+            // as the dashboard's columns do.
+            DashboardViewModel.GetPrevSaleHeaders(dateRange, out string prevSaleHeader, out string prevSalePctHeader);
+            PrevSalesLabel.Text = prevSaleHeader;
+            PrevSalesPctLabel.Text = prevSalePctHeader;
+            OrdMaxCntLabel.Text = Constants.KPI.OrdMaxCnt;
         }
     }
 }

@@ -104,35 +104,41 @@ namespace Enterprise.Views.UserControls
         /// All dates default to DateTime.MinValue, so no tab matches and both day steps stay
         /// disabled until a range and limits are bound.
         /// </summary>
-        public static BindableProperty StartDateProperty = BindableProperty.Create(nameof(StartDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay);
-        public static BindableProperty EndDateProperty = BindableProperty.Create(nameof(EndDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay);
+        public static BindableProperty StartDateProperty = BindableProperty.Create(nameof(StartDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).StartDateChanged());
+        public static BindableProperty EndDateProperty = BindableProperty.Create(nameof(EndDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).EndDateChanged());
         public static BindableProperty MinStartDateProperty = BindableProperty.Create(nameof(MinStartDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay);
         public static BindableProperty MaxEndDateProperty = BindableProperty.Create(nameof(MaxEndDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay);
-        public static BindableProperty WeekStartDayProperty = BindableProperty.Create(nameof(WeekStartDay), typeof(DayOfWeek), typeof(DateTabBar), defaultValue: DayOfWeek.Monday, BindingMode.TwoWay);
+        public static BindableProperty WeekStartDayProperty = BindableProperty.Create(nameof(WeekStartDay), typeof(DayOfWeek), typeof(DateTabBar), defaultValue: DayOfWeek.Monday, BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).SetDateTabTimes(((DateTabBar)bindable).currentBizDate, (DayOfWeek)newValue));
         public static BindableProperty RangeSelectionCommandProperty = BindableProperty.Create(nameof(RangeSelectionCommand), typeof(ICommand), typeof(DateTabBar), defaultValue: null, BindingMode.TwoWay);
 
         public DateTime StartDate
         {
             get => (DateTime)GetValue(StartDateProperty);
-            set
-            {
-                SetValue(StartDateProperty, value);
-                // Setting a date here re-evaluates the tab flags, so any binding that writes
-                // StartDate through SetValue instead of this setter leaves them stale.
-                UpdateDateTabs();
-                ((Command)MinusDayCommand).ChangeCanExecute();
-            }
+            set => SetValue(StartDateProperty, value);
+        }
+
+        /// <summary>
+        /// A new date, set here or by a binding, re-evaluates the tab flags.
+        /// </summary>
+        private void StartDateChanged()
+        {
+            UpdateDateTabs();
+            ((Command)MinusDayCommand).ChangeCanExecute();
         }
         
         public DateTime EndDate
         {
             get => (DateTime)GetValue(EndDateProperty);
-            set
-            {
-                SetValue(EndDateProperty, value);
-                UpdateDateTabs();
-                ((Command)PlusDayCommand).ChangeCanExecute();
-            }
+            set => SetValue(EndDateProperty, value);
+        }
+
+        private void EndDateChanged()
+        {
+            UpdateDateTabs();
+            ((Command)PlusDayCommand).ChangeCanExecute();
         }
 
         public DateTime MinStartDate
@@ -150,14 +156,9 @@ namespace Enterprise.Views.UserControls
         public DayOfWeek WeekStartDay
         {
             get => (DayOfWeek)GetValue(WeekStartDayProperty);
-            set
-            {
-                SetValue(WeekStartDayProperty, value);
-                // Tab anchor dates are only computed when WeekStartDay is set; until then they
-                // stay DateTime.MinValue and no range tab can match.
-                SetDateTabTimes(currentBizDate, value);
-
-            }
+            // Tab anchor dates are computed when WeekStartDay changes, here or by a binding;
+            // until then they stay DateTime.MinValue and no range tab can match.
+            set => SetValue(WeekStartDayProperty, value);
         }
 
         public ICommand RangeSelectionCommand
@@ -290,6 +291,14 @@ namespace Enterprise.Views.UserControls
             Last30DaysSelected = StartDate == last30DaysDate && EndDate == currentBizDate;
             Last60DaysSelected = StartDate == last60DaysDate && EndDate == currentBizDate;
             Last12MonthsSelected = StartDate == last12MonthsDate && EndDate == currentBizDate;
+        }
+
+        /// <summary>
+        /// Go runs the range command for the picked dates, as the tabs do.
+        /// </summary>
+        private void RangeSelectionButton_Clicked(object sender, EventArgs e)
+        {
+            RangeSelectionCommand?.Execute(null);
         }
 
         private void SelectDateRangeTab(DateTime startDate, DateTime endDate)

@@ -11,14 +11,14 @@ namespace Enterprise.Views.UserControls
     public partial class ListViewHeader : Grid
     {
         public static BindableProperty ColumnHeadersProperty =
-         BindableProperty.Create("ColumnHeaders", typeof(List<string>), typeof(ListViewHeader), null, BindingMode.TwoWay);
+         BindableProperty.Create("ColumnHeaders", typeof(List<string>), typeof(ListViewHeader), null, BindingMode.TwoWay,
+             propertyChanged: (bindable, oldValue, newValue) => ((ListViewHeader)bindable).CreateHeaderLabels((Grid)bindable, (List<string>)newValue));
 
         public static BindableProperty ItemsSourceProperty =
                     BindableProperty.Create("ItemsSource", typeof(List<PresentationSalesObj>), typeof(ListViewHeader), null, BindingMode.TwoWay);
 
         /// <summary>
-        /// Header row whose column labels are rebuilt whenever ColumnHeaders is assigned through
-        /// the property.
+        /// Header row whose column labels are rebuilt whenever ColumnHeaders changes.
         /// </summary>
         public ListViewHeader()
         {
@@ -30,9 +30,9 @@ namespace Enterprise.Views.UserControls
         public List<string> ColumnHeaders
         {
             get { return (List<string>)GetValue(ColumnHeadersProperty); }
-            // Labels are rebuilt only through this setter; a value applied by a binding goes to
-            // SetValue and does not rebuild them. A null list throws in CreateHeaderLabels.
-            set { SetValue(ColumnHeadersProperty, value); CreateHeaderLabels(this, value); }
+            // Labels are rebuilt by the property's change callback, for a binding as for this
+            // setter. A null list throws in CreateHeaderLabels.
+            set { SetValue(ColumnHeadersProperty, value); }
         }
 
         public List<PresentationSalesObj> ItemsSource

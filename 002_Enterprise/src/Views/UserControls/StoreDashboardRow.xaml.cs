@@ -11,7 +11,8 @@ namespace Enterprise.Views.UserControls
     public partial class StoreDashboardRow : Grid
     {
         public static BindableProperty SaleDataObjProperty =
-         BindableProperty.Create("SaleDataObj", typeof(PresentationSalesObj), typeof(StoreDashboardRow), default(PresentationSalesObj), BindingMode.OneWay);
+         BindableProperty.Create("SaleDataObj", typeof(PresentationSalesObj), typeof(StoreDashboardRow), default(PresentationSalesObj), BindingMode.OneWay,
+             propertyChanged: (bindable, oldValue, newValue) => ((StoreDashboardRow)bindable).PopulateRow((Grid)bindable, (PresentationSalesObj)newValue));
 
         private readonly List<string> redGreenText = new() { "Net Sales", "Prev Wk Day %", "Same Wk LY %" };
 
@@ -27,9 +28,8 @@ namespace Enterprise.Views.UserControls
         public PresentationSalesObj SaleDataObj
         {
             get { return (PresentationSalesObj)GetValue(SaleDataObjProperty); }
-            // Rebuilds the row only when assigned through the property; a value applied by a
-            // binding does not rebuild it.
-            set { SetValue(SaleDataObjProperty, value); PopulateRow(this, value); }
+            // The property's change callback rebuilds the row, for a binding as for this setter.
+            set { SetValue(SaleDataObjProperty, value); }
         }
 
         public GridLength ColumnWidth { get; set; }
