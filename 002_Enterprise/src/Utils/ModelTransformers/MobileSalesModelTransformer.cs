@@ -132,6 +132,7 @@ namespace Enterprise.Utils.ModelTransformers
             convertedGroupSales.Comps = entry.Value.GetSumOfProperty(p => p.Comps).ToString("C", CultureInfo.CurrentCulture);
             convertedGroupSales.GCCnt = entry.Value.GetSumOfProperty(p => p.GCCnt);
             convertedGroupSales.GCAmt = entry.Value.GetSumOfProperty(p => p.GCAmt).ToString("C", CultureInfo.CurrentCulture);
+            convertedGroupSales.OpenOrders = entry.Value.GetSumOfProperty(p => p.OpenOrders);
             convertedGroupSales.RemovedPayments = entry.Value.GetSumOfProperty(p => p.RemovedPayments);
             convertedGroupSales.RemovedAmt = entry.Value.GetSumOfProperty(p => p.RemovedAmt).ToString("C", CultureInfo.CurrentCulture);
             convertedGroupSales.PrevSales = prevSalesTotal.ToString("C", CultureInfo.CurrentCulture);
@@ -140,6 +141,7 @@ namespace Enterprise.Utils.ModelTransformers
             convertedGroupSales.PrevSalesPct = CalculatePercentage(netSalesTotal - prevSalesTotal, prevSalesTotal).ToString() + "%";
             convertedGroupSales.LastYearSalesPct = CalculatePercentage(netSalesTotal - lastYearSalesTotal, lastYearSalesTotal).ToString() + "%";
             convertedGroupSales.RemvdItmAmt = entry.Value.GetSumOfProperty(p => p.RemvdItmAmt).ToString("C", CultureInfo.CurrentCulture);
+            convertedGroupSales.RemvdItmCnt = entry.Value.GetSumOfProperty(p => p.RemvdItmCnt);
             convertedGroupSales.Payouts = entry.Value.GetSumOfProperty(p => p.Payouts).ToString("C", CultureInfo.CurrentCulture);
             convertedGroupSales.OverShort = entry.Value.GetSumOfProperty(p => p.OverShort).ToString("C", nfi);
             convertedGroupSales.MaxOrdCnt = entry.Value.GetSumOfProperty(p => p.MaxOrdCnt);
