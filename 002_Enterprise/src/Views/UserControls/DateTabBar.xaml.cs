@@ -105,9 +105,9 @@ namespace Enterprise.Views.UserControls
         /// disabled until a range and limits are bound.
         /// </summary>
         public static BindableProperty StartDateProperty = BindableProperty.Create(nameof(StartDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay,
-            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).StartDateChanged());
+            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).DateChanged(((DateTabBar)bindable).MinusDayCommand));
         public static BindableProperty EndDateProperty = BindableProperty.Create(nameof(EndDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay,
-            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).EndDateChanged());
+            propertyChanged: (bindable, oldValue, newValue) => ((DateTabBar)bindable).DateChanged(((DateTabBar)bindable).PlusDayCommand));
         public static BindableProperty MinStartDateProperty = BindableProperty.Create(nameof(MinStartDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay);
         public static BindableProperty MaxEndDateProperty = BindableProperty.Create(nameof(MaxEndDate), typeof(DateTime), typeof(DateTabBar), defaultValue: DateTime.MinValue, BindingMode.TwoWay);
         public static BindableProperty WeekStartDayProperty = BindableProperty.Create(nameof(WeekStartDay), typeof(DayOfWeek), typeof(DateTabBar), defaultValue: DayOfWeek.Monday, BindingMode.TwoWay,
@@ -119,15 +119,6 @@ namespace Enterprise.Views.UserControls
             get => (DateTime)GetValue(StartDateProperty);
             set => SetValue(StartDateProperty, value);
         }
-
-        /// <summary>
-        /// A new date, set here or by a binding, re-evaluates the tab flags.
-        /// </summary>
-        private void StartDateChanged()
-        {
-            UpdateDateTabs();
-            ((Command)MinusDayCommand).ChangeCanExecute();
-        }
         
         public DateTime EndDate
         {
@@ -135,10 +126,14 @@ namespace Enterprise.Views.UserControls
             set => SetValue(EndDateProperty, value);
         }
 
-        private void EndDateChanged()
+        /// <summary>
+        /// A new date, set here or by a binding, re-evaluates the tab flags and the day step on
+        /// its side.
+        /// </summary>
+        private void DateChanged(ICommand dayStepCommand)
         {
             UpdateDateTabs();
-            ((Command)PlusDayCommand).ChangeCanExecute();
+            ((Command)dayStepCommand).ChangeCanExecute();
         }
 
         public DateTime MinStartDate
