@@ -133,7 +133,8 @@ namespace EnterpriseApi
                     LastYearSales = lastYearSales,
                     CheckAvg = ordCnt == 0 ? 0 : Math.Round(netSales / ordCnt, 2),
                     PPA = guestCnt == 0 ? 0 : Math.Round(netSales / guestCnt, 2),
-                    ClockedCnt = punches.Where(p => p.OutTime == null).Select(p => p.EmpKey).Distinct().Count(),
+                    // Open punches; for a range that has ended, everyone who punched in it.
+                    ClockedCnt = punches.Where(p => p.OutTime == null || end.Value < now.Date).Select(p => p.EmpKey).Distinct().Count(),
                     Comps = comps.Sum(a => -a.Amount),
                     CompsCnt = comps.Count,
                     GCCnt = days.Sum(d => d.GCCnt),

@@ -107,7 +107,8 @@ namespace Enterprise.Tests
             Assert.Equal(("103", "$125.38", "5", "$7.76", "1", "$87.16", "43.85%"),
                 (airport["Corp Id"], airport["Net Sales"], airport["Ord Cnt"], airport["Voids $"], airport["Voids #"], airport["Prev Wk Day"], airport["Prev Wk Day %"]));
             var riverside = Dashboard.Row(text, "Riverside");
-            Assert.Equal(("$104.93", "$20.99", "$75.38"), (riverside["Net Sales"], riverside["Chk Avg"], riverside["Prev Wk Day"]));
+            // Clocked in on that Wednesday: Riverside's 1101, 1102 and 1103.
+            Assert.Equal(("$104.93", "$20.99", "$75.38", "3"), (riverside["Net Sales"], riverside["Chk Avg"], riverside["Prev Wk Day"], riverside["Clocked In"]));
         }
 
         [Fact]
