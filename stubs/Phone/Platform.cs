@@ -68,6 +68,22 @@ namespace Phone
 
         public void Invoke(Action a) => Invoke(() => { a(); return true; });
 
+        int operations;
+
+        /// <summary>
+        /// The async void methods started on the main thread (command actions, page loads) that
+        /// have not finished yet.
+        /// </summary>
+        public int PendingOperations => Volatile.Read(ref operations);
+
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Exchange(ref lastActivity, Stopwatch.GetTimestamp());
+            Interlocked.Decrement(ref operations);
+        }
+
         /// <summary>When the main thread last ran or was given something (Stopwatch ticks).</summary>
         public long LastActivity => Interlocked.Read(ref lastActivity);
 

@@ -114,13 +114,15 @@ namespace Phone
 
         /// <summary>
         /// Waits until the app has nothing left to do: no request is in flight, the main thread
-        /// has taken up the last answer (or 5 s passed since it came) and is quiet (at most
+        /// has taken up the last answer (or 5 s passed since it came) and is quiet, and every
+        /// action it started has ended or waits for the user's answer to a dialog (at most
         /// timeoutMs).
         /// </summary>
         public void Settle(int timeoutMs = 30000)
         {
             var watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < timeoutMs && !(HttpWatcher.InFlight == 0 && loop.IsIdle(150)
+                && (loop.PendingOperations == 0 || dialogs.Count > 0)
                 && (loop.LastActivity > HttpWatcher.LastStop || HttpWatcher.Since(HttpWatcher.LastStop) > 5000)))
             {
                 Thread.Sleep(20);
