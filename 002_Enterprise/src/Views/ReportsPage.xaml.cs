@@ -33,5 +33,23 @@ namespace Enterprise.Views
 
             Title = "Reports";
         }
+
+        /// <summary>
+        /// The first time the page shows, the first report (and store) is picked and its view
+        /// shown; later picks swap the view, and the view model's "PageTitle" message names it.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (!viewModel.pageInitialized)
+            {
+                MessagingCenter.Subscribe<ReportsViewModel, string>(this, "PageTitle", (sender, title) => Title = title, viewModel);
+                viewModel.SelectedReport = viewModel.ReportNames[0];
+                viewModel.SelectedStore = viewModel.StoreNames?[0];
+                Title = viewModel.SelectedReport;
+                ReportLayout.Children.Add(viewModel.reportViews[viewModel.SelectedReport]());
+                viewModel.pageInitialized = true;
+            }
+        }
     }
 }

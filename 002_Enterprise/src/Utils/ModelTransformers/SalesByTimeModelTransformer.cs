@@ -155,20 +155,9 @@ namespace Enterprise.Utils.ModelTransformers
                     voidCount = list[i].VoidCnt;
                 }
 
+                // The merged row takes the first entry's time, the start of the longer slot.
                 var hour = list[i].Hour;
                 var minute = list[i].Minute;
-
-                // The merged row takes the first entry's hour and shifts its minute back by the
-                // interval step. The minute can go negative, and the hour is never adjusted.
-                switch ((TimeInterval)timeInterval)
-                {
-                    case TimeInterval.HourInterval:
-                        minute -= 30;
-                        break;
-                    case TimeInterval.HalfHourInterval:
-                        minute -= 15;
-                        break;
-                }
 
                 var obj = new SalesByTimeModel.SalesObj();
                 obj.AboveStoreID = list[i].AboveStoreID;

@@ -195,6 +195,9 @@ namespace Enterprise.ViewModels.ReportViewModels
             QuarterIsSelected = interval == TimeInterval.QuarterHour;
             HalfIsSelected = interval == TimeInterval.HalfHour;
             HourIsSelected = interval == TimeInterval.Hour;
+            ((Command)QuarterHourTimeIntervalCommand).ChangeCanExecute();
+            ((Command)HalfHourTimeIntervalCommand).ChangeCanExecute();
+            ((Command)HourTimeIntervalCommand).ChangeCanExecute();
         }
 
         void InitializeCommands()
