@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Enterprise.Models;
 using Enterprise.Services;
 using Enterprise.Views;
@@ -21,6 +23,12 @@ namespace Enterprise.Tests
     /// </summary>
     public class ReportsTests
     {
+        static void LogIn(AppSession session, string email, string password)
+        {
+            session.Login(email, password);
+            Shows(session, "=== Home ===");
+        }
+
         /// <summary>
         /// Reports tile, then the report and the dates (the report first: picking one clears the
         /// stores picked).
@@ -28,8 +36,8 @@ namespace Enterprise.Tests
         static void ChooseReport(AppSession session, string report, string from, string to)
         {
             session.Screen.Tap("Reports");
+            Shows(session, "=== Reports ===");
             session.Screen.Type("Report", report);
-            session.Shows("=== Reports ===");
             session.Screen.Type(2, from);
             session.Screen.Type(3, to);
         }
@@ -59,6 +67,17 @@ namespace Enterprise.Tests
             session.Screen.Settle();
         }
 
+        /// <summary>
+        /// Waits until the screen shows every text (at most 20 s, as a user waits for a busy
+        /// phone: the phone's Settle can give up early on a loaded machine), then asserts it.
+        /// </summary>
+        static string Shows(AppSession session, params string[] texts)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 20000 && !texts.All(session.Text.Contains)) Thread.Sleep(100);
+            return session.Shows(texts);
+        }
+
         static void InOrder(string text, params string[] rows)
         {
             var positions = rows.Select(r => text.IndexOf(r, StringComparison.Ordinal)).ToList();
@@ -71,18 +90,18 @@ namespace Enterprise.Tests
         public void ReportsTileShowsTheReportOfTheFirstPickedStoreAndSwitchesStore()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             ChooseReport(session, "Sales By Time", "12/12/2026", "12/12/2026");
-            session.Shows("(Get) [disabled]");
+            Shows(session, "(Get) [disabled]");
             session.Screen.Tap("row: Riverside");
             session.Screen.Tap("row: Downtown");
             session.Screen.Tap("(Get)");
-            var text = session.Shows("=== Sales By Time ===", "Store pick: Riverside from [Riverside | Downtown]",
+            var text = Shows(session, "=== Sales By Time ===", "Store pick: Riverside from [Riverside | Downtown]",
                 "12:00 PM | $25.46 | 1 | $25.46 | 0", "6:00 PM | $35.98 | 1 | $35.98 | 0");
             Assert.DoesNotContain("$34.46", text);
 
             session.Screen.Type("Store", "Downtown");
-            text = session.Shows("=== Sales By Time ===", "11:00 AM | $21.12 | 1 | $21.12 | 0", "7:00 PM | $34.46 | 1 | $34.46 | 0");
+            text = Shows(session, "=== Sales By Time ===", "11:00 AM | $21.12 | 1 | $21.12 | 0", "7:00 PM | $34.46 | 1 | $34.46 | 0");
             Assert.DoesNotContain("$25.46", text);
         }
 
@@ -91,17 +110,17 @@ namespace Enterprise.Tests
         public void SalesByTimeSwitchesBetweenQuarterHalfAndWholeHours()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             GetReport(session, "Sales By Time", "12/14/2026", "12/14/2026", "Riverside");
-            session.Shows("(1 hour) [disabled]", "12:00 PM | $73.14 | 3 | $24.38 | 1", "11:00 AM | $29.34 | 1 | $29.34 | 0");
+            Shows(session, "(1 hour) [disabled]", "12:00 PM | $73.14 | 3 | $24.38 | 1", "11:00 AM | $29.34 | 1 | $29.34 | 0");
 
             session.Screen.Tap("(15 min)");
-            var text = session.Shows("(15 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0",
+            var text = Shows(session, "(15 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0",
                 "12:30 PM | $38.96 | 1 | $38.96 | 0", "12:45 PM | $2.19 | 1 | $2.19 | 1", "11:15 AM | $29.34 | 1");
             Assert.DoesNotContain("(1 hour) [disabled]", text);
 
             session.Screen.Tap("(30 min)");
-            text = session.Shows("(30 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0", "12:30 PM | $41.15 | 2 |",
+            text = Shows(session, "(30 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0", "12:30 PM | $41.15 | 2 |",
                 "10:30 AM | $12.18 | 1", "11:00 AM | $29.34 | 1");
             Assert.DoesNotContain(":-", text);
             Assert.DoesNotContain("11:15 AM", text);
@@ -112,21 +131,21 @@ namespace Enterprise.Tests
         public void DailyReportsOfAStoreArePickedOnOnePage()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             var day = new DateTime(2026, 12, 12);
             var store = StoreSales(day, day, "Downtown");
             Open(session, () => new ReportsPage(store, day, day, false));
-            session.Shows("=== Sales By Time ===", "Store Downtown", "Report pick: Sales By Time from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part]",
+            Shows(session, "=== Sales By Time ===", "Store Downtown", "Report pick: Sales By Time from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part]",
                 "7:00 PM | $34.46 | 1 | $34.46 | 0");
 
             session.Screen.Type("Report", "Sales By Order Type");
-            session.Shows("=== Sales By Order Type ===", "Dine In | 2 | $55.58 | 52.97%", "Delivery | 1 | $29.38 | 28%", "Carry Out | 1 | $5.99 | 5.71%");
+            Shows(session, "=== Sales By Order Type ===", "Dine In | 2 | $55.58 | 52.97%", "Delivery | 1 | $29.38 | 28%", "Carry Out | 1 | $5.99 | 5.71%");
 
             session.Screen.Type("Report", "Sales By Category");
-            session.Shows("=== Sales By Category ===", "Burgers | $38.96 |", "Pizza | $28.00 |", "Beverages | $13.26 |");
+            Shows(session, "=== Sales By Category ===", "Burgers | $38.96 |", "Pizza | $28.00 |", "Beverages | $13.26 |");
 
             session.Screen.Type("Report", "Sales By Day Part");
-            var text = session.Shows("=== Sales By Day Part ===", "Lunch | $35.10 | 2 | $17.55 | 0", "Dinner | $63.84 | 2 | $31.92 | 0", "Late Night | $5.99 | 1 | $5.99 | 0");
+            var text = Shows(session, "=== Sales By Day Part ===", "Lunch | $35.10 | 2 | $17.55 | 0", "Dinner | $63.84 | 2 | $31.92 | 0", "Late Night | $5.99 | 1 | $5.99 | 0");
             Assert.DoesNotContain("Breakfast", text);
         }
 
@@ -135,27 +154,35 @@ namespace Enterprise.Tests
         public void DayPartAndOrderTypeRowsOpenTheirOrders()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             var day = new DateTime(2026, 12, 12);
             var store = StoreSales(day, day, "Downtown");
             Open(session, () => new ReportsPage(store, day, day, false));
 
             session.Screen.Type("Report", "Sales By Day Part");
+            Shows(session, "row: Dinner");
             session.Screen.Tap("row: Dinner");
             Assert.Equal(new[] { 121203, 121204 }, OrderNumbers(session));
 
             session.Screen.Back();
             session.Screen.Type("Report", "Sales By Order Type");
+            Shows(session, "row: Dine In");
             session.Screen.Tap("row: Dine In");
             Assert.Equal(new[] { 121201, 121204 }, OrderNumbers(session));
         }
 
+        /// <summary>The order numbers of the Orders page (its rows), once they have come.</summary>
         static int[] OrderNumbers(AppSession session)
         {
-            session.Shows("=== Orders ===");
+            Shows(session, "=== Orders ===");
+            var viewModel = (CLENavigationViewModel<OrderPresentationModel>)session.Screen.CurrentPage.BindingContext;
             int[] numbers = null;
-            session.Screen.Invoke(() => numbers = ((CLENavigationViewModel<OrderPresentationModel>)session.Screen.CurrentPage.BindingContext)
-                .Data.OrdersList.Select(o => o.OrdNumber).ToArray());
+            var watch = Stopwatch.StartNew();
+            while (numbers == null && watch.ElapsedMilliseconds < 20000)
+            {
+                Thread.Sleep(100);
+                session.Screen.Invoke(() => numbers = viewModel.Data?.OrdersList.Select(o => o.OrdNumber).ToArray());
+            }
             return numbers;
         }
 
@@ -164,9 +191,9 @@ namespace Enterprise.Tests
         public void LaborBreakdownShowsLaborByTypeAgainstTheStoresNetSales()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             GetReport(session, "Labor Breakdown", "12/07/2026", "12/08/2026", "Downtown");
-            var text = session.Shows("=== Labor Breakdown ===");
+            var text = Shows(session, "=== Labor Breakdown ===", "Cook | 1 |");
             InOrder(text, "Manager | 1 | 17 | $306.00 | 152.42%", "Cashier | 1 | 12 | $162.00 | 80.69%",
                 "Driver | 1 | 12 | $132.00 | 65.75%", "Cook | 1 | 8 | $120.00 | 59.77%");
         }
@@ -176,13 +203,13 @@ namespace Enterprise.Tests
         public void LaborPercentShowsEachEmployeesLaborAgainstNetSales()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             DateTime start = new DateTime(2026, 12, 7), end = new DateTime(2026, 12, 8);
             var store = StoreSales(start, end, "Downtown");
             Assert.Equal("$200.76", store.NetSales);
             Open(session, () => new LaborPercentageBreakdownView(double.Parse(store.NetSales, NumberStyles.Currency), start, end,
                 new List<Service.IntegerTableTypes> { new Service.IntegerTableTypes { ID = store.Store.StoreID } }));
-            session.Shows("=== Labor % ===", "Employee | Labor Type | Hours | Amount | Labor %",
+            Shows(session, "=== Labor % ===", "Employee | Labor Type | Hours | Amount | Labor %",
                 "Pat Lee | Manager | 17.00 | $306.00 | 152.42%", "Kevin Brown | Cashier | 12.00 | $162.00 | 80.69%",
                 "Nina Patel | Driver | 12.00 | $132.00 | 65.75%", "Maria Gomez | Cook | 8.00 | $120.00 | 59.77%");
         }
@@ -191,12 +218,12 @@ namespace Enterprise.Tests
         public void LaborPercentHidesAmountsFromAUserWhoMayNotSeeLabor()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Manager, AppSession.ManagerPassword);
+            LogIn(session, AppSession.Manager, AppSession.ManagerPassword);
             DateTime start = new DateTime(2026, 12, 7), end = new DateTime(2026, 12, 8);
             var store = StoreSales(start, end, "Riverside");
             Open(session, () => new LaborPercentageBreakdownView(double.Parse(store.NetSales, NumberStyles.Currency), start, end,
                 new List<Service.IntegerTableTypes> { new Service.IntegerTableTypes { ID = store.Store.StoreID } }));
-            var text = session.Shows("Employee | Labor Type | Hours | Labor %", "Sam Ortiz | Manager | 16.00 | 155.29%", "Omar Haddad | Cashier | 10.00 | 72.1%");
+            var text = Shows(session, "Employee | Labor Type | Hours | Labor %", "Sam Ortiz | Manager | 16.00 | 155.29%", "Omar Haddad | Cashier | 10.00 | 72.1%");
             Assert.DoesNotContain("$", text);
         }
 
@@ -205,19 +232,19 @@ namespace Enterprise.Tests
         public void TopAndBottom20RankAllStoresByNetSalesAndByLaborPercent()
         {
             using var session = new AppSession();
-            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             ChooseReport(session, "Top 20 Stores By Net Sales", "12/07/2026", "12/08/2026");
-            var text = session.Shows("(Get)");
+            var text = Shows(session, "(Get)");
             Assert.DoesNotContain("[disabled]", text);
             Assert.DoesNotContain("row:", text);
             session.Screen.Tap("(Get)");
-            text = session.Shows("=== Top 20 Stores By Net Sales ===", "Store | Net Sales");
+            text = Shows(session, "=== Top 20 Stores By Net Sales ===", "Store | Net Sales", "Harbor |");
             InOrder(text, "Downtown | $200.76", "Riverside | $180.31", "Airport | $162.54", "Harbor | $150.76");
 
             session.Screen.Back();
             session.Screen.Back();
             GetReport(session, "Bottom 20 Stores By Labor %", "12/07/2026", "12/08/2026");
-            text = session.Shows("=== Bottom 20 Stores By Labor % ===", "Store | Labor %");
+            text = Shows(session, "=== Bottom 20 Stores By Labor % ===", "Store | Labor %", "Airport |");
             InOrder(text, "Harbor | 206.95%", "Riverside | 227.39%", "Downtown | 358.64%", "Airport | 403.29%");
             Assert.DoesNotContain("$", text);
         }
@@ -227,15 +254,15 @@ namespace Enterprise.Tests
         {
             using (var owner = new AppSession())
             {
-                owner.Login(AppSession.Owner, AppSession.OwnerPassword);
+                LogIn(owner, AppSession.Owner, AppSession.OwnerPassword);
                 owner.Screen.Tap("Reports");
-                owner.Shows("from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | Labor Breakdown | " +
+                Shows(owner, "=== Reports ===", "from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | Labor Breakdown | " +
                     "Top 20 Stores By Net Sales | Bottom 20 Stores By Net Sales | Top 20 Stores By Labor % | Bottom 20 Stores By Labor %]");
             }
             using var manager = new AppSession();
-            manager.Login(AppSession.Manager, AppSession.ManagerPassword);
+            LogIn(manager, AppSession.Manager, AppSession.ManagerPassword);
             manager.Screen.Tap("Reports");
-            var text = manager.Shows("from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | " +
+            var text = Shows(manager, "=== Reports ===", "from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | " +
                 "Top 20 Stores By Net Sales | Top 20 Stores By Labor %]", "row: Riverside", "row: Airport");
             Assert.DoesNotContain("Downtown", text);
         }
