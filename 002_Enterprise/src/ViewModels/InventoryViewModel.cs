@@ -67,6 +67,7 @@ namespace Enterprise.ViewModels
                 SelectedLocation = Locations[0];
                 InventoryList = locationDictionary[SelectedLocation];
                 SaveEnabled = presentation.CanEdit;
+                ChangeCanExecuteCommands();
             }
             else
             {
