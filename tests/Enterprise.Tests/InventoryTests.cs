@@ -55,6 +55,7 @@ namespace Enterprise.Tests
         {
             var session = new AppSession();
             session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            session.ShowsSoon("=== Home ===");
             session.Screen.Tap("Inventory");
             return session;
         }

@@ -16,6 +16,7 @@ namespace Enterprise.Tests
         {
             var session = new AppSession();
             session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            session.ShowsSoon("=== Home ===");
             session.Screen.Tap("Payroll");
             GetSummary(session, store, start, end);
             return session;
