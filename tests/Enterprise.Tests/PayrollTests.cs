@@ -52,8 +52,9 @@ namespace Enterprise.Tests
             session.Screen.Tap("Shift Type");
             AssertOrder(session.Text, "Kevin Brown", "Maria Gomez", "Nina Patel", "Tom Fisher", "Pat Lee");
 
+            // Reloaded, the rows come back in the server's order (by name).
             session.Screen.Tap("(Refresh)");
-            AssertOrder(session.ShowsSoon("row: Pat Lee | Manager | 80 | 22"), "Kevin Brown", "Maria Gomez", "Nina Patel", "Pat Lee", "Tom Fisher");
+            AssertOrder(session.ShowsSoon("[8] row: Pat Lee | Manager | 80 | 22", "[9] row: Tom Fisher"), "Kevin Brown", "Maria Gomez", "Nina Patel", "Pat Lee", "Tom Fisher");
         }
 
         [Fact]
@@ -98,6 +99,7 @@ namespace Enterprise.Tests
             session.Screen.Back();
             session.Screen.Back();
             GetSummary(session, "Airport", "12/03/2026", "12/05/2026");
+            session.ShowsSoon("row: Ana Silva | Cashier | 8 | 0");
             session.Screen.Tap("Ana Silva");
             var text = session.ShowsSoon("Silva", "Reg Hrs: 8", "Cashier | Reg 8 | OT 0");
             Assert.DoesNotContain("Cook", text);
