@@ -78,6 +78,12 @@ namespace Phone
 
         public override void OperationStarted() => Interlocked.Increment(ref operations);
 
+        /// <summary>
+        /// A new app starts: what an earlier one left waiting (say, an alert no one answered) no
+        /// longer counts.
+        /// </summary>
+        public void ForgetOperations() => Interlocked.Exchange(ref operations, 0);
+
         public override void OperationCompleted()
         {
             Interlocked.Exchange(ref lastActivity, Stopwatch.GetTimestamp());

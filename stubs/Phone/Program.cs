@@ -19,6 +19,7 @@ namespace Phone
         public static Screen Start(string dataFolder)
         {
             var loop = PhonePlatform.Init(dataFolder);
+            loop.ForgetOperations();
             var app = loop.Invoke(() =>
             {
                 var created = new App();

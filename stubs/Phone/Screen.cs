@@ -122,7 +122,7 @@ namespace Phone
         {
             var watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < timeoutMs && !(HttpWatcher.InFlight == 0 && loop.IsIdle(150)
-                && (loop.PendingOperations == 0 || dialogs.Count > 0)
+                && (loop.PendingOperations <= 0 || dialogs.Count > 0)
                 && (loop.LastActivity > HttpWatcher.LastStop || HttpWatcher.Since(HttpWatcher.LastStop) > 5000)))
             {
                 Thread.Sleep(20);

@@ -45,13 +45,13 @@ namespace Enterprise.Tests
         }
 
         /// <summary>
-        /// Asserts the screen shows every one of texts, waiting up to 5 s for them, as a user
+        /// Asserts the screen shows every one of texts, waiting up to 10 s for them, as a user
         /// waits for a slow answer.
         /// </summary>
         public string Shows(params string[] texts)
         {
             var text = Text;
-            for (int i = 0; i < 50 && !texts.All(text.Contains); i++)
+            for (int i = 0; i < 100 && !texts.All(text.Contains); i++)
             {
                 System.Threading.Thread.Sleep(100);
                 text = Text;

@@ -55,7 +55,7 @@ namespace Enterprise.Tests
         {
             var session = new AppSession();
             session.Login(AppSession.Owner, AppSession.OwnerPassword);
-            session.ShowsSoon("=== Home ===");
+            session.Shows("=== Home ===");
             session.Screen.Tap("Inventory");
             return session;
         }
@@ -93,7 +93,7 @@ namespace Enterprise.Tests
         {
             using var posts = new Posts();
             using var session = OpenDailySheet("12/13/2026");
-            var text = session.ShowsSoon("=== Inventory ===", "Location pick: All from [All | Walk-in Cooler | Dry Storage]");
+            var text = session.Shows("=== Inventory ===", "Location pick: All from [All | Walk-in Cooler | Dry Storage]");
             Assert.Equal(new[] { "24", "18", "6", "", "" }, DailyItems.Select(i => CountOf(text, i)));
             session.Screen.Type("Location pick", "Dry Storage");
             text = session.Shows("row: Burger Buns");
@@ -103,14 +103,14 @@ namespace Enterprise.Tests
             Count(session, "Lettuce", "7");
             Count(session, "Burger Buns", "12");
             session.Screen.Tap("(Save)");
-            session.ShowsSoon("ALERT Saved: Inventory counts have been saved");
+            session.Shows("ALERT Saved: Inventory counts have been saved");
             session.Screen.Tap("(OK)");
             // 12/13/2026 is a Sunday.
             Assert.Contains("\"IsWeekEnd\":true", posts.To("SaveInventCounts").Single());
 
             session.Screen.Back();
             session.Screen.Tap("(Get)");
-            text = session.ShowsSoon("Location pick:");
+            text = session.Shows("Location pick:");
             Assert.Equal(new[] { "24", "18", "6", "7", "12" }, DailyItems.Select(i => CountOf(text, i)));
         }
 
@@ -149,14 +149,14 @@ namespace Enterprise.Tests
             Assert.Equal(monday.ToString("D", Us), Choices(session.Text, "Date")[0]);
 
             session.Screen.Tap("(Get)");
-            var text = session.ShowsSoon("Location pick: All from [All | Walk-in Cooler | Freezer | Dry Storage]", "row: Onion Rings", "row: Soda Syrup");
+            var text = session.Shows("Location pick: All from [All | Walk-in Cooler | Freezer | Dry Storage]", "row: Onion Rings", "row: Soda Syrup");
             Assert.Contains($"\"CountID\":1,\"BizDate\":\"{monday:MM-dd-yyyy}\"", posts.To("GetInventItems").Single());
             foreach (var line in text.Split(Environment.NewLine).Where(l => l.Contains("row: ")))
             {
                 Count(session, line.Split("row: ")[1].Split(" | ")[0], "3");
             }
             session.Screen.Tap("(Save)");
-            session.ShowsSoon("ALERT Saved: Inventory counts have been saved");
+            session.Shows("ALERT Saved: Inventory counts have been saved");
             var save = posts.To("SaveInventCounts").Single();
             Assert.Equal(8, save.Split("\"InvCntType\":1,").Length - 1);
             Assert.Contains($"\"InvCntDate\":\"{monday:MM-dd-yyyy}\"", save);
@@ -168,7 +168,7 @@ namespace Enterprise.Tests
         {
             using var posts = new Posts();
             using var session = OpenDailySheet("12/13/2026");
-            session.ShowsSoon("Location pick:");
+            session.Shows("Location pick:");
             Count(session, "Lettuce", "7");
             Count(session, "Burger Buns", "1.5");
             session.Screen.Tap("(Save)");

@@ -16,7 +16,7 @@ namespace Enterprise.Tests
         {
             var session = new AppSession();
             session.Login(AppSession.Owner, AppSession.OwnerPassword);
-            session.ShowsSoon("=== Home ===");
+            session.Shows("=== Home ===");
             session.Screen.Tap("Payroll");
             GetSummary(session, store, start, end);
             return session;
@@ -44,7 +44,7 @@ namespace Enterprise.Tests
             // The sort direction is kept in one static for every list.
             ListHelper.currentColumn = null;
             using var session = OpenSummary("Downtown", "11/30/2026", "12/13/2026");
-            session.ShowsSoon("=== Payroll Summary ===", "row: Kevin Brown | Cashier | 60 | 0", "row: Maria Gomez | Cook | 76.5 | 0",
+            session.Shows("=== Payroll Summary ===", "row: Kevin Brown | Cashier | 60 | 0", "row: Maria Gomez | Cook | 76.5 | 0",
                 "row: Nina Patel | Driver | 36 | 0", "row: Pat Lee | Manager | 80 | 22", "row: Tom Fisher | Driver | 48 | 0");
 
             session.Screen.Tap("Hours");
@@ -54,16 +54,16 @@ namespace Enterprise.Tests
 
             // Reloaded, the rows come back in the server's order (by name).
             session.Screen.Tap("(Refresh)");
-            AssertOrder(session.ShowsSoon("[8] row: Pat Lee | Manager | 80 | 22", "[9] row: Tom Fisher"), "Kevin Brown", "Maria Gomez", "Nina Patel", "Pat Lee", "Tom Fisher");
+            AssertOrder(session.Shows("[8] row: Pat Lee | Manager | 80 | 22", "[9] row: Tom Fisher"), "Kevin Brown", "Maria Gomez", "Nina Patel", "Pat Lee", "Tom Fisher");
         }
 
         [Fact]
         public void DetailsShowTheEmployeesTotalsAndEachWeeksDayCards()
         {
             using var session = OpenSummary("Airport", "12/03/2026", "12/09/2026");
-            session.ShowsSoon("row: Rita Novak | Manager | 40 | 11");
+            session.Shows("row: Rita Novak | Manager | 40 | 11");
             session.Screen.Tap("Rita Novak");
-            session.ShowsSoon("=== Payroll Details ===", "Novak", "12/3/2026 - 12/9/2026",
+            session.Shows("=== Payroll Details ===", "Novak", "12/3/2026 - 12/9/2026",
                 "Week pick: Employee Totals from [Employee Totals | Week 1 | Week 2]",
                 "Reg Hrs: 40", "OT Hrs: 11", "Amount: $1,045.26", "Manager | Reg 40 | OT 11");
 
@@ -86,22 +86,22 @@ namespace Enterprise.Tests
         public void DrillDownsReuseTheStoresDetailsUntilTheNextSummary()
         {
             using var session = OpenSummary("Airport", "12/03/2026", "12/09/2026");
-            session.ShowsSoon("row: Ana Silva | Cook" + Environment.NewLine + "Cashier | 28 | 0");
+            session.Shows("row: Ana Silva | Cook" + Environment.NewLine + "Cashier | 28 | 0");
             session.Screen.Tap("Rita Novak");
-            session.ShowsSoon("Novak", "Reg Hrs: 40");
+            session.Shows("Novak", "Reg Hrs: 40");
             session.Screen.Back();
             // The list ignores a tap for 0.7 s after the last one.
             Thread.Sleep(1000);
             session.Screen.Tap("Ana Silva");
-            session.ShowsSoon("Silva", "Reg Hrs: 28", "Cook | Reg 12 | OT 0", "Cashier | Reg 16 | OT 0",
+            session.Shows("Silva", "Reg Hrs: 28", "Cook | Reg 12 | OT 0", "Cashier | Reg 16 | OT 0",
                 "Total Tips: $36.00", "Sales: $1,440.00", "Tips %: 2.5");
 
             session.Screen.Back();
             session.Screen.Back();
             GetSummary(session, "Airport", "12/03/2026", "12/05/2026");
-            session.ShowsSoon("row: Ana Silva | Cashier | 8 | 0");
+            session.Shows("row: Ana Silva | Cashier | 8 | 0");
             session.Screen.Tap("Ana Silva");
-            var text = session.ShowsSoon("Silva", "Reg Hrs: 8", "Cashier | Reg 8 | OT 0");
+            var text = session.Shows("Silva", "Reg Hrs: 8", "Cashier | Reg 8 | OT 0");
             Assert.DoesNotContain("Cook", text);
         }
 
@@ -109,7 +109,7 @@ namespace Enterprise.Tests
         public void DatesWithNoPunchesShowTheNoDataState()
         {
             using var session = OpenSummary("Downtown", "11/01/2026", "11/15/2026");
-            var text = session.ShowsSoon("=== Payroll Summary ===", "No payroll data for this store and dates");
+            var text = session.Shows("=== Payroll Summary ===", "No payroll data for this store and dates");
             Assert.DoesNotContain("row:", text);
         }
     }

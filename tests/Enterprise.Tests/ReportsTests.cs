@@ -26,7 +26,7 @@ namespace Enterprise.Tests
         static void LogIn(AppSession session, string email, string password)
         {
             session.Login(email, password);
-            Shows(session, "=== Home ===");
+            session.Shows("=== Home ===");
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Enterprise.Tests
         static void ChooseReport(AppSession session, string report, string from, string to)
         {
             session.Screen.Tap("Reports");
-            Shows(session, "=== Reports ===");
+            session.Shows("=== Reports ===");
             session.Screen.Type("Report", report);
             session.Screen.Type(2, from);
             session.Screen.Type(3, to);
@@ -67,17 +67,6 @@ namespace Enterprise.Tests
             session.Screen.Settle();
         }
 
-        /// <summary>
-        /// Waits until the screen shows every text (at most 20 s, as a user waits for a busy
-        /// phone: the phone's Settle can give up early on a loaded machine), then asserts it.
-        /// </summary>
-        static string Shows(AppSession session, params string[] texts)
-        {
-            var watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < 20000 && !texts.All(session.Text.Contains)) Thread.Sleep(100);
-            return session.Shows(texts);
-        }
-
         static void InOrder(string text, params string[] rows)
         {
             var positions = rows.Select(r => text.IndexOf(r, StringComparison.Ordinal)).ToList();
@@ -92,16 +81,16 @@ namespace Enterprise.Tests
             using var session = new AppSession();
             LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             ChooseReport(session, "Sales By Time", "12/12/2026", "12/12/2026");
-            Shows(session, "(Get) [disabled]");
+            session.Shows("(Get) [disabled]");
             session.Screen.Tap("row: Riverside");
             session.Screen.Tap("row: Downtown");
             session.Screen.Tap("(Get)");
-            var text = Shows(session, "=== Sales By Time ===", "Store pick: Riverside from [Riverside | Downtown]",
+            var text = session.Shows("=== Sales By Time ===", "Store pick: Riverside from [Riverside | Downtown]",
                 "12:00 PM | $25.46 | 1 | $25.46 | 0", "6:00 PM | $35.98 | 1 | $35.98 | 0");
             Assert.DoesNotContain("$34.46", text);
 
             session.Screen.Type("Store", "Downtown");
-            text = Shows(session, "=== Sales By Time ===", "11:00 AM | $21.12 | 1 | $21.12 | 0", "7:00 PM | $34.46 | 1 | $34.46 | 0");
+            text = session.Shows("=== Sales By Time ===", "11:00 AM | $21.12 | 1 | $21.12 | 0", "7:00 PM | $34.46 | 1 | $34.46 | 0");
             Assert.DoesNotContain("$25.46", text);
         }
 
@@ -112,15 +101,15 @@ namespace Enterprise.Tests
             using var session = new AppSession();
             LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             GetReport(session, "Sales By Time", "12/14/2026", "12/14/2026", "Riverside");
-            Shows(session, "(1 hour) [disabled]", "12:00 PM | $73.14 | 3 | $24.38 | 1", "11:00 AM | $29.34 | 1 | $29.34 | 0");
+            session.Shows("(1 hour) [disabled]", "12:00 PM | $73.14 | 3 | $24.38 | 1", "11:00 AM | $29.34 | 1 | $29.34 | 0");
 
             session.Screen.Tap("(15 min)");
-            var text = Shows(session, "(15 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0",
+            var text = session.Shows("(15 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0",
                 "12:30 PM | $38.96 | 1 | $38.96 | 0", "12:45 PM | $2.19 | 1 | $2.19 | 1", "11:15 AM | $29.34 | 1");
             Assert.DoesNotContain("(1 hour) [disabled]", text);
 
             session.Screen.Tap("(30 min)");
-            text = Shows(session, "(30 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0", "12:30 PM | $41.15 | 2 |",
+            text = session.Shows("(30 min) [disabled]", "12:00 PM | $31.99 | 1 | $31.99 | 0", "12:30 PM | $41.15 | 2 |",
                 "10:30 AM | $12.18 | 1", "11:00 AM | $29.34 | 1");
             Assert.DoesNotContain(":-", text);
             Assert.DoesNotContain("11:15 AM", text);
@@ -135,17 +124,17 @@ namespace Enterprise.Tests
             var day = new DateTime(2026, 12, 12);
             var store = StoreSales(day, day, "Downtown");
             Open(session, () => new ReportsPage(store, day, day, false));
-            Shows(session, "=== Sales By Time ===", "Store Downtown", "Report pick: Sales By Time from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part]",
+            session.Shows("=== Sales By Time ===", "Store Downtown", "Report pick: Sales By Time from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part]",
                 "7:00 PM | $34.46 | 1 | $34.46 | 0");
 
             session.Screen.Type("Report", "Sales By Order Type");
-            Shows(session, "=== Sales By Order Type ===", "Dine In | 2 | $55.58 | 52.97%", "Delivery | 1 | $29.38 | 28%", "Carry Out | 1 | $5.99 | 5.71%");
+            session.Shows("=== Sales By Order Type ===", "Dine In | 2 | $55.58 | 52.97%", "Delivery | 1 | $29.38 | 28%", "Carry Out | 1 | $5.99 | 5.71%");
 
             session.Screen.Type("Report", "Sales By Category");
-            Shows(session, "=== Sales By Category ===", "Burgers | $38.96 |", "Pizza | $28.00 |", "Beverages | $13.26 |");
+            session.Shows("=== Sales By Category ===", "Burgers | $38.96 |", "Pizza | $28.00 |", "Beverages | $13.26 |");
 
             session.Screen.Type("Report", "Sales By Day Part");
-            var text = Shows(session, "=== Sales By Day Part ===", "Lunch | $35.10 | 2 | $17.55 | 0", "Dinner | $63.84 | 2 | $31.92 | 0", "Late Night | $5.99 | 1 | $5.99 | 0");
+            var text = session.Shows("=== Sales By Day Part ===", "Lunch | $35.10 | 2 | $17.55 | 0", "Dinner | $63.84 | 2 | $31.92 | 0", "Late Night | $5.99 | 1 | $5.99 | 0");
             Assert.DoesNotContain("Breakfast", text);
         }
 
@@ -160,13 +149,13 @@ namespace Enterprise.Tests
             Open(session, () => new ReportsPage(store, day, day, false));
 
             session.Screen.Type("Report", "Sales By Day Part");
-            Shows(session, "row: Dinner");
+            session.Shows("row: Dinner");
             session.Screen.Tap("row: Dinner");
             Assert.Equal(new[] { 121203, 121204 }, OrderNumbers(session));
 
             session.Screen.Back();
             session.Screen.Type("Report", "Sales By Order Type");
-            Shows(session, "row: Dine In");
+            session.Shows("row: Dine In");
             session.Screen.Tap("row: Dine In");
             Assert.Equal(new[] { 121201, 121204 }, OrderNumbers(session));
         }
@@ -174,7 +163,7 @@ namespace Enterprise.Tests
         /// <summary>The order numbers of the Orders page (its rows), once they have come.</summary>
         static int[] OrderNumbers(AppSession session)
         {
-            Shows(session, "=== Orders ===");
+            session.Shows("=== Orders ===");
             var viewModel = (CLENavigationViewModel<OrderPresentationModel>)session.Screen.CurrentPage.BindingContext;
             int[] numbers = null;
             var watch = Stopwatch.StartNew();
@@ -193,7 +182,7 @@ namespace Enterprise.Tests
             using var session = new AppSession();
             LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             GetReport(session, "Labor Breakdown", "12/07/2026", "12/08/2026", "Downtown");
-            var text = Shows(session, "=== Labor Breakdown ===", "Cook | 1 |");
+            var text = session.Shows("=== Labor Breakdown ===", "Cook | 1 |");
             InOrder(text, "Manager | 1 | 17 | $306.00 | 152.42%", "Cashier | 1 | 12 | $162.00 | 80.69%",
                 "Driver | 1 | 12 | $132.00 | 65.75%", "Cook | 1 | 8 | $120.00 | 59.77%");
         }
@@ -209,7 +198,7 @@ namespace Enterprise.Tests
             Assert.Equal("$200.76", store.NetSales);
             Open(session, () => new LaborPercentageBreakdownView(double.Parse(store.NetSales, NumberStyles.Currency), start, end,
                 new List<Service.IntegerTableTypes> { new Service.IntegerTableTypes { ID = store.Store.StoreID } }));
-            Shows(session, "=== Labor % ===", "Employee | Labor Type | Hours | Amount | Labor %",
+            session.Shows("=== Labor % ===", "Employee | Labor Type | Hours | Amount | Labor %",
                 "Pat Lee | Manager | 17.00 | $306.00 | 152.42%", "Kevin Brown | Cashier | 12.00 | $162.00 | 80.69%",
                 "Nina Patel | Driver | 12.00 | $132.00 | 65.75%", "Maria Gomez | Cook | 8.00 | $120.00 | 59.77%");
         }
@@ -223,7 +212,7 @@ namespace Enterprise.Tests
             var store = StoreSales(start, end, "Riverside");
             Open(session, () => new LaborPercentageBreakdownView(double.Parse(store.NetSales, NumberStyles.Currency), start, end,
                 new List<Service.IntegerTableTypes> { new Service.IntegerTableTypes { ID = store.Store.StoreID } }));
-            var text = Shows(session, "Employee | Labor Type | Hours | Labor %", "Sam Ortiz | Manager | 16.00 | 155.29%", "Omar Haddad | Cashier | 10.00 | 72.1%");
+            var text = session.Shows("Employee | Labor Type | Hours | Labor %", "Sam Ortiz | Manager | 16.00 | 155.29%", "Omar Haddad | Cashier | 10.00 | 72.1%");
             Assert.DoesNotContain("$", text);
         }
 
@@ -234,17 +223,17 @@ namespace Enterprise.Tests
             using var session = new AppSession();
             LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
             ChooseReport(session, "Top 20 Stores By Net Sales", "12/07/2026", "12/08/2026");
-            var text = Shows(session, "(Get)");
+            var text = session.Shows("(Get)");
             Assert.DoesNotContain("[disabled]", text);
             Assert.DoesNotContain("row:", text);
             session.Screen.Tap("(Get)");
-            text = Shows(session, "=== Top 20 Stores By Net Sales ===", "Store | Net Sales", "Harbor |");
+            text = session.Shows("=== Top 20 Stores By Net Sales ===", "Store | Net Sales", "Harbor |");
             InOrder(text, "Downtown | $200.76", "Riverside | $180.31", "Airport | $162.54", "Harbor | $150.76");
 
             session.Screen.Back();
             session.Screen.Back();
             GetReport(session, "Bottom 20 Stores By Labor %", "12/07/2026", "12/08/2026");
-            text = Shows(session, "=== Bottom 20 Stores By Labor % ===", "Store | Labor %", "Airport |");
+            text = session.Shows("=== Bottom 20 Stores By Labor % ===", "Store | Labor %", "Airport |");
             InOrder(text, "Harbor | 206.95%", "Riverside | 227.39%", "Downtown | 358.64%", "Airport | 403.29%");
             Assert.DoesNotContain("$", text);
         }
@@ -256,13 +245,13 @@ namespace Enterprise.Tests
             {
                 LogIn(owner, AppSession.Owner, AppSession.OwnerPassword);
                 owner.Screen.Tap("Reports");
-                Shows(owner, "=== Reports ===", "from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | Labor Breakdown | " +
+                owner.Shows("=== Reports ===", "from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | Labor Breakdown | " +
                     "Top 20 Stores By Net Sales | Bottom 20 Stores By Net Sales | Top 20 Stores By Labor % | Bottom 20 Stores By Labor %]");
             }
             using var manager = new AppSession();
             LogIn(manager, AppSession.Manager, AppSession.ManagerPassword);
             manager.Screen.Tap("Reports");
-            var text = Shows(manager, "=== Reports ===", "from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | " +
+            var text = manager.Shows("=== Reports ===", "from [Sales By Time | Sales By Order Type | Sales By Category | Sales By Day Part | " +
                 "Top 20 Stores By Net Sales | Top 20 Stores By Labor %]", "row: Riverside", "row: Airport");
             Assert.DoesNotContain("Downtown", text);
         }
