@@ -1,7 +1,6 @@
 // Part of the phone stand-in (see Platform.cs): shows the current page as text, with a number on
 // each control a user can type into or tap, and carries out typed lines as taps and typing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
@@ -23,12 +22,11 @@ namespace Phone
             public Action<string> Type;
         }
 
-        /// <summary>An alert, action sheet or prompt waiting for the user.</summary>
+        /// <summary>An alert or action sheet waiting for the user.</summary>
         class Dialog
         {
             public string Text;
             public List<(string Label, Action Answer)> Buttons = new List<(string, Action)>();
-            public Action<string> Type;
         }
 
         readonly MainLoop loop;
@@ -56,12 +54,6 @@ namespace Phone
                     {
                         dialog.Buttons.Add((button, () => args.SetResult(button)));
                     }
-                    dialogs.Add(dialog);
-                });
-                MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, args) =>
-                {
-                    var dialog = new Dialog { Text = $"PROMPT {args.Title}: {args.Message}", Type = text => args.SetResult(text) };
-                    dialog.Buttons.Add((args.Cancel, () => args.SetResult(null)));
                     dialogs.Add(dialog);
                 });
                 app.DescendantAdded += (s, e) => EnablePlatform();
@@ -144,7 +136,6 @@ namespace Phone
                 foreach (var dialog in dialogs)
                 {
                     lines.Add(dialog.Text);
-                    if (dialog.Type != null) lines.Add(Add(new Control { Text = "answer: ", Type = dialog.Type }));
                     foreach (var (label, answer) in dialog.Buttons)
                     {
                         var d = dialog;
@@ -153,10 +144,6 @@ namespace Phone
                 }
                 var page = CurrentPage;
                 lines.Add($"=== {page.Title} ===");
-                foreach (var item in page.ToolbarItems)
-                {
-                    lines.Add(Add(new Control { Text = $"({item.Text})", Enabled = item.IsEnabled, Tap = () => ((IMenuItemController)item).Activate() }));
-                }
                 if (page is ContentPage contentPage && contentPage.Content != null)
                 {
                     lines.AddRange(Walk(contentPage.Content, true));
@@ -234,9 +221,6 @@ namespace Phone
                         Type = text => toggle.IsToggled = text.Trim().ToLowerInvariant() == "on"
                     });
                     yield break;
-                case CheckBox check:
-                    yield return Add(new Control { Text = $"check: {(check.IsChecked ? "on" : "off")}", Enabled = enabled, Tap = () => check.IsChecked = !check.IsChecked });
-                    yield break;
                 case Picker picker:
                     yield return Add(new Control
                     {
@@ -266,9 +250,6 @@ namespace Phone
                     yield break;
                 case ListView list:
                     foreach (var line in Rows(list, enabled)) yield return line;
-                    yield break;
-                case CollectionView collection:
-                    foreach (var line in Items(collection, enabled)) yield return line;
                     yield break;
             }
             var children = ((IElementController)element).LogicalChildren.ToList();
@@ -311,25 +292,6 @@ namespace Phone
                 {
                     yield return Add(new Control { Text = "row: " + text, Enabled = enabled, Tap = () => list.NotifyRowTapped(index, cell) });
                 }
-            }
-        }
-
-        IEnumerable<string> Items(CollectionView collection, bool enabled)
-        {
-            if (collection.ItemsSource == null) yield break;
-            foreach (var item in collection.ItemsSource.Cast<object>().ToList())
-            {
-                var template = collection.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, collection) : collection.ItemTemplate;
-                var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
-                view.BindingContext = item;
-                view.Parent = collection;
-                var number = controls.Count;
-                var row = new Control { Enabled = enabled, Tap = () => { collection.SelectedItem = null; collection.SelectedItem = item; } };
-                controls.Add(row);
-                var inner = Walk(view, enabled).Where(l => !string.IsNullOrWhiteSpace(l)).ToList();
-                row.Text = "row: " + string.Join(" | ", inner.Where(l => !l.StartsWith("[")));
-                yield return $"[{number + 1}] {row.Text}";
-                foreach (var line in inner.Where(l => l.StartsWith("["))) yield return "    " + line;
             }
         }
 
