@@ -1,3 +1,4 @@
+// Part of the backend stand-in (see Program.cs): a small working replacement for the app's REST server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
