@@ -162,26 +162,23 @@ namespace EnterpriseApi
                 foreach (var punch in week.OrderBy(p => p.InTime))
                 {
                     var punchEnd = EndOf(punch, now, data.Settings.CloseHour);
-                    var hours = Math.Round((punchEnd - punch.InTime).TotalHours, 2);
-                    var regular = Math.Round(Math.Max(0, Math.Min(hours, WeeklyRegularHours - weekHours)), 2);
-                    var overtime = Math.Round(hours - regular, 2);
-                    weekHours += hours;
+                    var pay = PayOf(punch, punchEnd, weekHours);
+                    weekHours += pay.Hours;
                     if (punch.BizDate < start.Value)
                     {
                         continue;
                     }
 
-                    var rate = (double)punch.Rate;
                     paid.Add(new PaidPunch
                     {
                         Punch = punch,
                         Employee = data.Employee(punch.EmpKey),
                         WeekNum = (week.Key.Week - firstWeek).Days / 7 + 1,
                         End = punchEnd,
-                        Hours = hours,
-                        RegHrs = regular,
-                        OtHrs = overtime,
-                        Amt = Math.Round(regular * rate + overtime * rate * OvertimeFactor, 2)
+                        Hours = pay.Hours,
+                        RegHrs = pay.Regular,
+                        OtHrs = pay.Overtime,
+                        Amt = pay.Amount
                     });
                 }
             }
@@ -189,9 +186,23 @@ namespace EnterpriseApi
         }
 
         /// <summary>
+        /// The pay of a punch ending at end, after weekHours earlier hours of the employee's week:
+        /// hours beyond 40 in the week are overtime at 1.5 times the rate; hours and pay are
+        /// rounded to 2 per punch.
+        /// </summary>
+        public static (double Hours, double Regular, double Overtime, double Amount) PayOf(Punch punch, DateTime end, double weekHours)
+        {
+            var hours = Math.Round((end - punch.InTime).TotalHours, 2);
+            var regular = Math.Round(Math.Max(0, Math.Min(hours, WeeklyRegularHours - weekHours)), 2);
+            var overtime = Math.Round(hours - regular, 2);
+            var rate = (double)punch.Rate;
+            return (hours, regular, overtime, Math.Round(regular * rate + overtime * rate * OvertimeFactor, 2));
+        }
+
+        /// <summary>
         /// The first day of the week holding date.
         /// </summary>
-        static DateTime WeekStart(DateTime date, DayOfWeek weekStartDay)
+        public static DateTime WeekStart(DateTime date, DayOfWeek weekStartDay)
         {
             return date.Date.AddDays(-(((int)date.DayOfWeek - (int)weekStartDay + 7) % 7));
         }

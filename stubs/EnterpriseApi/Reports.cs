@@ -72,34 +72,25 @@ namespace EnterpriseApi
         }
 
         /// <summary>
-        /// Hours and cost of a punch as payroll (Payroll.cs) pays them: hours are rounded to 2 per
-        /// punch; hours beyond 40 in the employee's payroll week (starting on the store's
-        /// WeekStartDay, 2 = Sunday), counted over the week's punches in time order, are paid at
-        /// 1.5 times the rate; the cost is rounded to cents.
+        /// Hours and cost of a punch as payroll pays them (Payroll.PayOf), after the employee's
+        /// earlier punches of its payroll week (starting on the store's WeekStartDay, 2 = Sunday).
         /// </summary>
         public static (double Hours, decimal Amount) LaborOf(ApiData data, Punch punch, DateTime now)
         {
-            var weekStartDay = (DayOfWeek)(data.Store(punch.StoreID).WeekStartDay - 2);
-            var weekStart = punch.BizDate.Date.AddDays(-(((int)punch.BizDate.DayOfWeek - (int)weekStartDay + 7) % 7));
+            var weekStart = Payroll.WeekStart(punch.BizDate, (DayOfWeek)(data.Store(punch.StoreID).WeekStartDay - 2));
 
             // Punches are numbered by date and in-time, so the employee's earlier punches of the
             // week have smaller TCKeys.
             var before = data.Punches
                 .Where(p => p.EmpKey == punch.EmpKey && p.BizDate >= weekStart && p.TCKey < punch.TCKey)
-                .Sum(p => HoursOf(data, p, now));
-            var hours = HoursOf(data, punch, now);
-            var regular = Math.Round(Math.Max(0, Math.Min(hours, 40 - before)), 2);
-            var overtime = Math.Round(hours - regular, 2);
-            var rate = (double)punch.Rate;
-            return (hours, (decimal)Math.Round(regular * rate + overtime * rate * 1.5, 2));
+                .Sum(p => PayOf(data, p, now).Hours);
+            var pay = PayOf(data, punch, now, before);
+            return (pay.Hours, (decimal)pay.Amount);
         }
 
-        /// <summary>
-        /// Hours of a punch up to its end as payroll counts it (Payroll.EndOf), rounded to 2.
-        /// </summary>
-        static double HoursOf(ApiData data, Punch punch, DateTime now)
+        static (double Hours, double Regular, double Overtime, double Amount) PayOf(ApiData data, Punch punch, DateTime now, double weekHours = 0)
         {
-            return Math.Round((Payroll.EndOf(punch, now, data.Settings.CloseHour) - punch.InTime).TotalHours, 2);
+            return Payroll.PayOf(punch, Payroll.EndOf(punch, now, data.Settings.CloseHour), weekHours);
         }
 
         /// <summary>
