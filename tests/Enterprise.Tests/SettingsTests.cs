@@ -110,5 +110,30 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "Labor %", "Corp Id", "Net Sales" }, Settings.Rows(text).Take(3));
             Assert.Contains("Ords < $3.00", Settings.Rows(text));
         }
+
+        [Fact]
+        public void TheSmallOrderRowSwitchesOffOnceItsThresholdIsAboveOne()
+        {
+            using var session = new AppSession();
+            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            Settings.SaveThreshold(session, "10");
+            session.Screen.Back();
+            Dashboard.TapAgain(session, "Settings");
+            Settings.SwitchOff(session, "Ords < $10.00");
+            Settings.Save(session);
+
+            session.Screen.Back();
+            session.Screen.Tap("Dashboard");
+            session.Screen.Tap("(Show All Stores)");
+            var headers = Dashboard.Headers(session.Shows("Total Net Sales"));
+            Assert.Contains("Net Sales", headers);
+            Assert.DoesNotContain("Ords < $10.00", headers);
+
+            Settings.ResetKpiName();
+            session.Restart();
+            session.Shows("=== Home ===");
+            session.Screen.Tap("Settings");
+            Assert.Matches(@"row: Ords < \$10\.00\r?\n\s*\[\d+\] switch: off", session.Shows("Order amount: 10"));
+        }
     }
 }

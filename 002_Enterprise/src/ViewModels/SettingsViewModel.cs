@@ -85,13 +85,15 @@ namespace Enterprise.ViewModels
                 if (item != null)
                 {
                     // Looks up the properties key that stores this row's position by matching the
-                    // row name against the order-to-name map.
-                    var sOrder = App.SettingsOrderAndName.FirstOrDefault(x => x.Value == item.Name).Key;
+                    // row's stored name against the order-to-name map. The small-order row is shown
+                    // under its threshold but stored under its first name.
+                    var name = item.IsOrdMaxAmt ? App.SettingsOrderAndName["OrdMaxAmtOrder"] : item.Name;
+                    var sOrder = App.SettingsOrderAndName.FirstOrDefault(x => x.Value == name).Key;
                     // Only keys that already exist are overwritten, so a row with no stored name
                     // or order key is left out of the saved configuration.
-                    if (Application.Current.Properties.ContainsKey(item.Name) && Application.Current.Properties.ContainsKey(sOrder))
+                    if (Application.Current.Properties.ContainsKey(name) && Application.Current.Properties.ContainsKey(sOrder))
                     {
-                        Application.Current.Properties[item.Name] = item.Enabled;
+                        Application.Current.Properties[name] = item.Enabled;
                         Application.Current.Properties[sOrder] = item.Order;
                         App.SettingsConfigArray[i] = item;
                     }
