@@ -20,6 +20,8 @@ namespace Phone
             public bool Enabled = true;
             public Action Tap;
             public Action<string> Type;
+            /// <summary>The view, or the list of a row, a tap goes to.</summary>
+            public object Target;
         }
 
         /// <summary>An alert or action sheet waiting for the user.</summary>
@@ -33,6 +35,14 @@ namespace Phone
         readonly Application app;
         readonly List<Dialog> dialogs = new List<Dialog>();
         List<Control> controls = new List<Control>();
+
+        /// <summary>
+        /// The views and lists tapped so far. A person taps one of them again only a moment after
+        /// the last step ended, as an app may take no second tap at once (against double taps).
+        /// </summary>
+        readonly HashSet<object> tapped = new HashSet<object>();
+        const int RetapPauseMs = 1500;
+        long lastStep = Stopwatch.GetTimestamp();
 
         public Screen(MainLoop loop, Application app)
         {
@@ -120,6 +130,7 @@ namespace Phone
                 Thread.Sleep(20);
             }
             loop.Invoke(EnablePlatform);
+            lastStep = Stopwatch.GetTimestamp();
         }
 
         /// <summary>Runs action on the phone's main thread, as the app's own code runs.</summary>
@@ -193,13 +204,13 @@ namespace Phone
             switch (element)
             {
                 case View view when !(view is ListView) && Taps(view).Any():
-                    yield return Add(new Control { Text = TextOf(view), Enabled = enabled && IsEnabled(view), Tap = () => SendTaps(view) });
+                    yield return Add(new Control { Text = TextOf(view), Enabled = enabled && IsEnabled(view), Tap = () => SendTaps(view), Target = view });
                     yield break;
                 case Label label:
                     yield return label.Text ?? label.FormattedText?.ToString();
                     yield break;
                 case Button button:
-                    yield return Add(new Control { Text = $"({button.Text})", Enabled = enabled, Tap = () => ((IButtonController)button).SendClicked() });
+                    yield return Add(new Control { Text = $"({button.Text})", Enabled = enabled, Tap = () => ((IButtonController)button).SendClicked(), Target = button });
                     yield break;
                 case Entry entry:
                     yield return Add(new Control
@@ -281,7 +292,7 @@ namespace Phone
                 if (cell is ViewCell viewCell && viewCell.View != null)
                 {
                     var number = controls.Count;
-                    var row = new Control { Enabled = enabled, Tap = () => list.NotifyRowTapped(index, cell) };
+                    var row = new Control { Enabled = enabled, Tap = () => list.NotifyRowTapped(index, cell), Target = list };
                     controls.Add(row);
                     inner = Walk(viewCell.View, enabled).Where(l => !string.IsNullOrWhiteSpace(l)).ToList();
                     row.Text = "row: " + string.Join(" | ", inner.Where(l => !l.StartsWith("[")));
@@ -290,7 +301,7 @@ namespace Phone
                 }
                 else
                 {
-                    yield return Add(new Control { Text = "row: " + text, Enabled = enabled, Tap = () => list.NotifyRowTapped(index, cell) });
+                    yield return Add(new Control { Text = "row: " + text, Enabled = enabled, Tap = () => list.NotifyRowTapped(index, cell), Target = list });
                 }
             }
         }
@@ -311,6 +322,17 @@ namespace Phone
         /// <summary>Taps control number (numbers as the last Render gave them).</summary>
         public void Tap(int number)
         {
+            var target = Find(number).Target;
+            if (target != null && !tapped.Add(target))
+            {
+                Thread.Sleep((int)Math.Max(0, RetapPauseMs - HttpWatcher.Since(lastStep)));
+            }
+            // What the app left for the thread pool (a due timer's callback, such as a button
+            // taking taps again) runs first, as it would on a phone long before a finger lands.
+            for (var watch = Stopwatch.StartNew(); ThreadPool.PendingWorkItemCount > 0 && watch.ElapsedMilliseconds < 5000;)
+            {
+                Thread.Sleep(10);
+            }
             loop.Invoke(() =>
             {
                 var control = Find(number);
