@@ -43,21 +43,22 @@ namespace DataService
         {
             HttpClientHandler handler = new HttpClientHandler();
 
-            // One HttpClient serves every request, and SetHeaders rewrites its shared default
-            // headers, so overlapping PostAsync calls can send each other's signature.
+            // One HttpClient serves every request; SetHeaders writes each request's own headers,
+            // so overlapping PostAsync calls keep their own signature.
             client = new HttpClient(handler);
             // 90000 ms is 90 seconds; a timeout surfaces as a cancellation and becomes an empty
             // string below.
             client.Timeout = TimeSpan.FromMilliseconds(90000);
         }
 
-        private async Task<string> ReadXmlResponse(string url, string postMessage)
+        private async Task<string> ReadXmlResponse(HttpRequestMessage request, string postMessage)
         {
             try
             {
-                // Always posts to BASE_URI; the url argument is not used here, and the SOAP method
-                // travels in the SOAPAction header and the envelope instead.
-                using (HttpResponseMessage response = await client.PostAsync(new Uri(BASE_URI), new StringContent(postMessage, Encoding.UTF8, "text/xml")))
+                // Always posts to BASE_URI; the SOAP method travels in the SOAPAction header and
+                // the envelope.
+                request.Content = new StringContent(postMessage, Encoding.UTF8, "text/xml");
+                using (HttpResponseMessage response = await client.SendAsync(request))
                 {
                     var result = "";
                     // Both gzip and deflate go through GZipStream, so a raw deflate body would
@@ -102,36 +103,35 @@ namespace DataService
         /// <returns></returns>
         public async Task<string> PostAsync(string url, object postMessage, string xmlRoot)
         {
-            // The JSON body is embedded in CDATA, so a payload containing "]]>" would close the
-            // section early and corrupt the envelope.
+            // The JSON body is embedded in CDATA; a "]]>" in it is split across two sections.
             string soapRequest = ConstructSoapRequest(url,
                                                        JsonConvert.SerializeObject(postMessage));
 
             // Headers must be set from the exact envelope string that is sent, since the signature
             // covers that text byte for byte.
-            SetHeaders(url, soapRequest);
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(BASE_URI));
+            SetHeaders(url, soapRequest, request.Headers);
 
-            string soapResponse = await ReadXmlResponse(url, soapRequest);
+            string soapResponse = await ReadXmlResponse(request, soapRequest);
             // xmlRoot names the SOAP method; the parser looks for an element named xmlRoot +
             // "Response" in the services namespace.
             return ParseSoapResponseIntoJson(soapResponse, xmlRoot);
         }
                  
 
-        private void SetHeaders(string url, string postBody)
+        private void SetHeaders(string url, string postBody, HttpRequestHeaders headers)
         {
             long timeStamp = GetTimeStamp();
             string signatureHash = GetSignatureHash(timeStamp, postBody, SECRET);
 
-            client.DefaultRequestHeaders.Clear();
-            client.DefaultRequestHeaders.Add("SOAPAction", "http://bririno.com/api/services/" + url);
-            client.DefaultRequestHeaders.Add("X-Stamp", timeStamp.ToString());
-            client.DefaultRequestHeaders.Add("X-Signature", signatureHash);
+            headers.Add("SOAPAction", "http://bririno.com/api/services/" + url);
+            headers.Add("X-Stamp", timeStamp.ToString());
+            headers.Add("X-Signature", signatureHash);
         }
 
         private string CDataWrapper(string request)
         {
-            return "<![CDATA[" + request + "]]>";
+            return "<![CDATA[" + request.Replace("]]>", "]]]]><![CDATA[>") + "]]>";
         }
 
         private string ConstructSoapRequest(string soapMethod, string inputXML)

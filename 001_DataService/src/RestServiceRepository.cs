@@ -148,15 +148,14 @@ namespace DataService
             {
                 var urlParameters = "";
 
-                // Keys and values are not URL-encoded, so '&', '=' or spaces in them change the
-                // query. A null request throws and returns null.
+                // Keys and values are URL-encoded. A null request throws and returns null.
                 foreach (KeyValuePair<string, string> item in request)
                 {
                     if (urlParameters.Length > 0)
                     {
                         urlParameters += "&";
                     }
-                    urlParameters += item.Key + "=" + item.Value;
+                    urlParameters += WebUtility.UrlEncode(item.Key) + "=" + WebUtility.UrlEncode(item.Value);
                 }
 
                 string urlWithRequest = url + "?" + urlParameters;
@@ -169,9 +168,8 @@ namespace DataService
                         using (HttpContent content = response.Content)
                         {
                             result = await GetByteResponse(response, url);
-                            // Throws when the response has no Content-Disposition header; the
-                            // catch then turns the whole result into null.
-                            return new Tuple<string, byte[]>(content.Headers.ContentDisposition.FileName, result);
+                            // With no Content-Disposition header the file name is null.
+                            return new Tuple<string, byte[]>(content.Headers.ContentDisposition?.FileName, result);
                         }
                     }
                 }
@@ -200,7 +198,7 @@ namespace DataService
                         using (HttpContent content = response.Content)
                         {
                             result = await GetByteResponse(response, url);
-                            return new Tuple<string, byte[]>(content.Headers.ContentDisposition.FileName, result);
+                            return new Tuple<string, byte[]>(content.Headers.ContentDisposition?.FileName, result);
                         }
                     }
                 }
@@ -232,7 +230,7 @@ namespace DataService
                         {
                             urlParameters += "&";
                         }
-                        urlParameters += item.Key + "=" + item.Value;
+                        urlParameters += WebUtility.UrlEncode(item.Key) + "=" + WebUtility.UrlEncode(item.Value);
                     }
                 }
 
@@ -297,14 +295,13 @@ namespace DataService
         { }
 
         /// <summary>
-        /// The error text is quoted without escaping, so a quote or backslash in it gives invalid
-        /// JSON. Status OK returns null.
+        /// The error text is quoted and escaped as a JSON string. Status OK returns null.
         /// </summary>
         protected string BuildHttpStatusCodeError(HttpStatusCode status, string error)
         {
             if(status != HttpStatusCode.OK)
             {
-                string err = "\"" + error + "\"";
+                string err = JsonConvert.ToString(error);
                 return "{\"Success\": false, \"Message\": " + err + "}";
             }
             return null;

@@ -160,9 +160,9 @@ namespace Enterprise.Tests
             using var server = new Loopback();
             var repository = new Rest(server.Url + "api/");
             server.Reply = Send(200, "[101,102]");
-            Assert.Equal("[101,102]", await repository.GetAsync("stores/list", new Dictionary<string, string> { ["GroupId"] = "North", ["Date"] = "12/14/2026" }));
+            Assert.Equal("[101,102]", await repository.GetAsync("stores/list", new Dictionary<string, string> { ["GroupId"] = "North & South=1", ["Date"] = "12/14/2026" }));
             Assert.Equal("[101,102]", await repository.GetAsync("stores/list"));
-            Assert.Equal(new[] { "/api/v1/stores/list?GroupId=North&Date=12/14/2026", "/api/v1/stores/list?" }, server.Received.Select(r => r.Path));
+            Assert.Equal(new[] { "/api/v1/stores/list?GroupId=North+%26+South%3D1&Date=12%2F14%2F2026", "/api/v1/stores/list?" }, server.Received.Select(r => r.Path));
             Assert.All(server.Received, r => Assert.Equal("GET", r.Method));
         }
 
@@ -195,13 +195,13 @@ namespace Enterprise.Tests
         {
             using var server = new Loopback();
             var repository = new Rest(server.Url + "api/");
-            var query = new Dictionary<string, string> { ["StoreId"] = "101" };
+            var query = new Dictionary<string, string> { ["Report"] = "P&L 101" };
             server.Reply = Send(200, new byte[] { 1, 2, 3 }, null, "Content-Disposition", "attachment; filename=report.pdf");
             var got = await repository.GetByteAsync("reports/pdf", query);
             var posted = await repository.PostByteAsync("reports/pdf", new { StoreId = 101, Name = (string)null, Page = 0 });
             foreach (var file in new[] { got, posted })
                 Assert.Equal(("report.pdf", "1,2,3"), (file.Item1, string.Join(",", file.Item2)));
-            Assert.Equal(("GET", "/api/v1/reports/pdf?StoreId=101"), (server.Received[0].Method, server.Received[0].Path));
+            Assert.Equal(("GET", "/api/v1/reports/pdf?Report=P%26L+101"), (server.Received[0].Method, server.Received[0].Path));
             Assert.Equal(("POST", "/api/v1/reports/pdf", "application/json; charset=utf-8"), (server.Received[1].Method, server.Received[1].Path, server.Received[1].Headers["Content-Type"]));
             // Nulls and zeros are left out of the body.
             Assert.Equal("{\"StoreId\":101}", Encoding.UTF8.GetString(server.Received[1].Body));
@@ -210,10 +210,10 @@ namespace Enterprise.Tests
             server.Reply = Send(404, "missing", null, "Content-Disposition", "attachment; filename=report.pdf");
             foreach (var file in new[] { await repository.GetByteAsync("reports/pdf", query), await repository.PostByteAsync("reports/pdf", null) })
                 Assert.Equal(("report.pdf", true), (file.Item1, file.Item2 == null));
-            // No Content-Disposition, or no query at all, gives null.
+            // No Content-Disposition gives the bytes with no name; no query at all gives null.
             server.Reply = Send(200, new byte[] { 1 });
-            Assert.Null(await repository.GetByteAsync("reports/pdf", query));
-            Assert.Null(await repository.PostByteAsync("reports/pdf", 101));
+            foreach (var file in new[] { await repository.GetByteAsync("reports/pdf", query), await repository.PostByteAsync("reports/pdf", 101) })
+                Assert.Equal((null, "1"), (file.Item1, string.Join(",", file.Item2)));
             var requests = server.Received.Count;
             Assert.Null(await repository.GetByteAsync("reports/pdf", null));
             Assert.Equal(requests, server.Received.Count);
