@@ -11,7 +11,7 @@ namespace Utilities
     {
         public static bool IsCollection(this Type type)
         {
-            return type.GetTypeInfo().IsGenericType && typeof(IEnumerable).GetTypeInfo().IsAssignableFrom(type.GetTypeInfo());
+            return (type.IsArray || type.GetTypeInfo().IsGenericType) && typeof(IEnumerable).GetTypeInfo().IsAssignableFrom(type.GetTypeInfo());
         }
 
 
@@ -97,12 +97,13 @@ namespace Utilities
 
 
         /// <summary>
-        /// Value types always count. Other types count if they declare any constructor at all.
+        /// Value types always count. Other types count if they declare an instance constructor
+        /// without parameters.
         /// </summary>
         public static bool HasDefaultConstructor(this Type t)
         {
             return t.GetTypeInfo().IsValueType ||
-                   t.GetTypeInfo().GetConstructor(Type.Missing) != null;
+                   t.GetTypeInfo().DeclaredConstructors.Any(c => !c.IsStatic && c.GetParameters().Length == 0);
         }
 
 
@@ -179,8 +180,8 @@ namespace Utilities
 
         /// <summary>
         /// Looks in src's own declared properties first. Otherwise it recurses only into the first
-        /// non-primitive, non-string property and returns whatever that gives. A null or failure
-        /// along the way gives null.
+        /// non-primitive, non-string property not of src's own type (a DateTimeOffset's UtcNow,
+        /// say) and returns whatever that gives. A null or failure along the way gives null.
         /// </summary>
         public static object GetNestedPropertyValue(object src, string propertyName)
         {
@@ -195,7 +196,7 @@ namespace Utilities
                 {
                     foreach (var p in src.GetType().GetRuntimeProperties())
                     {
-                        if (!p.PropertyType.GetTypeInfo().IsPrimitive && !p.PropertyType.Equals(typeof(string)))
+                        if (!p.PropertyType.GetTypeInfo().IsPrimitive && !p.PropertyType.Equals(typeof(string)) && !p.PropertyType.Equals(src.GetType()))
                         {
                             return GetNestedPropertyValue(p.GetValue(src), propertyName);
                         }

@@ -276,10 +276,10 @@ namespace Enterprise.Tests
             Assert.Equal(new object[] { 5, 0L, null, null }, props.Select(p => p.GetDefaultValue()));
             Assert.Equal(typeof(int), typeof(int?).GetUnderlyingType());
             Assert.Equal(typeof(string), typeof(string).GetUnderlyingType());
-            // Any declared constructor counts as a default one.
-            Assert.Equal((true, true, false), (typeof(Sample).HasDefaultConstructor(), typeof(int).HasDefaultConstructor(), typeof(IDisposable).HasDefaultConstructor()));
+            // Only a constructor without parameters counts as a default one.
+            Assert.Equal((false, true, false), (typeof(Sample).HasDefaultConstructor(), typeof(int).HasDefaultConstructor(), typeof(IDisposable).HasDefaultConstructor()));
             Assert.Null(ReflectionHelper.GetConstructor(typeof(Sample).GetTypeInfo(), null));
-            Assert.Equal((true, false), (typeof(List<int>).IsCollection(), typeof(int).IsCollection()));
+            Assert.Equal((true, true, false), (typeof(List<int>).IsCollection(), typeof(int[]).IsCollection(), typeof(int).IsCollection()));
             Assert.IsType<DefaultValueAttribute>(new Sample(0).GetAttributes("Count").Single());
             Assert.Null(new Sample(0).GetAttributes("None"));
 
@@ -289,6 +289,7 @@ namespace Enterprise.Tests
             Assert.Equal(("North", null, 7), (sample.Name, sample.Maybe, sample.Count));
             Assert.Equal(5M, ReflectionHelper.GetNestedPropertyValue(new { Id = 1, Inner = new { Sales = 5M } }, "Sales"));
             Assert.Null(ReflectionHelper.GetNestedPropertyValue(new { Id = 1, Inner = (object)null }, "Sales"));
+            Assert.Null(ReflectionHelper.GetNestedPropertyValue(new { Id = 1, Day = new DateTimeOffset(2026, 12, 14, 0, 0, 0, TimeSpan.Zero) }, "Sales"));
         }
 
         [Fact]

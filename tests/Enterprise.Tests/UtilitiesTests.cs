@@ -61,6 +61,14 @@ namespace Enterprise.Tests
             await Task.Delay(50);
             Assert.True(second.CanExecute(null));
             Assert.Equal(2, changes);
+
+            // An action that throws gives its error back, leaves the commands enabled and reopens
+            // its own command after the pause.
+            var failing = helper.CreateCommand(() => throw new InvalidOperationException());
+            Assert.Throws<InvalidOperationException>(() => failing.Execute(null));
+            Assert.True(second.CanExecute(null));
+            await Task.Delay(1000);
+            Assert.Throws<InvalidOperationException>(() => failing.Execute(null));
         }
 
         [Fact]

@@ -42,28 +42,52 @@ namespace Utilities.UIHelpers
         private async Task ExecuteButton(Func<Task> task)
         {
             ButtonEnabled = false;
-            await task();
-            ButtonEnabled = true;
+            try
+            {
+                await task();
+            }
+            finally
+            {
+                ButtonEnabled = true;
+            }
         }
 
         private async Task ExecuteButton<T>(Func<T, Task> task, T parameter)
         {
             ButtonEnabled = false;
-            await task(parameter);
-            ButtonEnabled = true;
+            try
+            {
+                await task(parameter);
+            }
+            finally
+            {
+                ButtonEnabled = true;
+            }
         }
 
         private void ExecuteButton(Action action)
         {
             ButtonEnabled = false;
-            action();
-            ButtonEnabled = true;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                ButtonEnabled = true;
+            }
         }
         private void ExecuteButton<T>(Action<T> action, T parameter)
         {
             ButtonEnabled = false;
-            action(parameter);
-            ButtonEnabled = true;
+            try
+            {
+                action(parameter);
+            }
+            finally
+            {
+                ButtonEnabled = true;
+            }
         }
 
         public Command CreateAsyncCommand(Func<Task> task, Func<bool> additionalCondition = null)
@@ -76,14 +100,20 @@ namespace Utilities.UIHelpers
                 if (canExecute)
                 {
                     canExecute = false;
-                    await ExecuteButton(task);
-                    // The pause is not awaited, so the command returns as soon as the action
-                    // finishes.
-                    _ = Task.Run(async () =>
+                    try
                     {
-                        await Task.Delay(buttonDelay);
-                        canExecute = true;
-                    });
+                        await ExecuteButton(task);
+                    }
+                    finally
+                    {
+                        // The pause is not awaited, so the command returns as soon as the action
+                        // finishes.
+                        _ = Task.Run(async () =>
+                        {
+                            await Task.Delay(buttonDelay);
+                            canExecute = true;
+                        });
+                    }
                 }
             }, () => ButtonEnabled && (additionalCondition?.Invoke() ?? true));
         }
@@ -96,12 +126,18 @@ namespace Utilities.UIHelpers
                 if (canExecute)
                 {
                     canExecute = false;
-                    await ExecuteButton(task,t);
-                    _ = Task.Run(async () =>
+                    try
                     {
-                        await Task.Delay(buttonDelay);
-                        canExecute = true;
-                    });
+                        await ExecuteButton(task,t);
+                    }
+                    finally
+                    {
+                        _ = Task.Run(async () =>
+                        {
+                            await Task.Delay(buttonDelay);
+                            canExecute = true;
+                        });
+                    }
                 }
             }, (T t) => ButtonEnabled && (additionalCondition?.Invoke(t) ?? true));
         }
@@ -116,12 +152,18 @@ namespace Utilities.UIHelpers
                     canExecute = false;
                     // ButtonEnabled turns false and back within this call, since the action runs
                     // synchronously.
-                    ExecuteButton(action);
-                    _ = Task.Run(async () =>
+                    try
                     {
-                        await Task.Delay(buttonDelay);
-                        canExecute = true;
-                    });
+                        ExecuteButton(action);
+                    }
+                    finally
+                    {
+                        _ = Task.Run(async () =>
+                        {
+                            await Task.Delay(buttonDelay);
+                            canExecute = true;
+                        });
+                    }
                 }
             }, () => ButtonEnabled && (additionalCondition?.Invoke() ?? true));
         }
@@ -134,12 +176,18 @@ namespace Utilities.UIHelpers
                 if (canExecute)
                 {
                     canExecute = false;
-                    ExecuteButton(action,t);
-                    _ = Task.Run(async () =>
+                    try
                     {
-                        await Task.Delay(buttonDelay);
-                        canExecute = true;
-                    });
+                        ExecuteButton(action,t);
+                    }
+                    finally
+                    {
+                        _ = Task.Run(async () =>
+                        {
+                            await Task.Delay(buttonDelay);
+                            canExecute = true;
+                        });
+                    }
                 }
             }, (T t) => ButtonEnabled && (additionalCondition?.Invoke(t) ?? true));
         }

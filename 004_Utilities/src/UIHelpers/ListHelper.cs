@@ -45,7 +45,7 @@ namespace Utilities.UIHelpers
         {
             List<T> concatedList = new List<T>();
 
-            concatedList = lists[0];
+            concatedList.AddRange(lists[0]);
             for(int i = 1; i < lists.Length; i++)
             {
                 concatedList = concatedList.Concat(lists[i]).ToList();
