@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
+using Enterprise.Views;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -149,7 +150,8 @@ namespace Enterprise.Tests
             Assert.Equal(monday.ToString("D", Us), Choices(session.Text, "Date")[0]);
 
             session.Screen.Tap("(Get)");
-            var text = session.Shows("Location pick: All from [All | Walk-in Cooler | Freezer | Dry Storage]", "row: Onion Rings", "row: Soda Syrup");
+            // Napkins have no location: they show under All only.
+            var text = session.Shows("Location pick: All from [All | Walk-in Cooler | Freezer | Dry Storage]", "row: Onion Rings", "row: Soda Syrup", "row: Napkins");
             Assert.Contains($"\"CountID\":1,\"BizDate\":\"{monday:MM-dd-yyyy}\"", posts.To("GetInventItems").Single());
             foreach (var line in text.Split(Environment.NewLine).Where(l => l.Contains("row: ")))
             {
@@ -158,9 +160,21 @@ namespace Enterprise.Tests
             session.Screen.Tap("(Save)");
             session.Shows("ALERT Saved: Inventory counts have been saved");
             var save = posts.To("SaveInventCounts").Single();
-            Assert.Equal(8, save.Split("\"InvCntType\":1,").Length - 1);
+            Assert.Equal(9, save.Split("\"InvCntType\":1,").Length - 1);
             Assert.Contains($"\"InvCntDate\":\"{monday:MM-dd-yyyy}\"", save);
             Assert.DoesNotContain("IsWeekEnd", save);
+        }
+
+        [Fact]
+        public void ASheetTheServerKeepsFromEditingCannotBeSaved()
+        {
+            // The manager may not edit inventory: Home keeps the button off and the server
+            // answers CanEdit false, so the sheet is opened directly.
+            using var session = new AppSession();
+            session.Login(AppSession.Manager, AppSession.ManagerPassword);
+            session.Shows("=== Home ===");
+            session.Screen.Invoke(() => session.Screen.CurrentPage.Navigation.PushAsync(new InventoryPage(102, 3, "12-13-2026", AppSession.Manager)));
+            session.Shows("row: Burger Buns", "(Save) [disabled]");
         }
 
         [Fact]
@@ -178,6 +192,12 @@ namespace Enterprise.Tests
             Count(session, "Burger Buns", "");
             // Save ignores a tap for 0.7 s after the last one.
             Thread.Sleep(1000);
+            session.Screen.Tap("(Save)");
+            session.Shows("ALERT Error: Must fill all inventory entries");
+            session.Screen.Tap("(OK)");
+
+            // Every count of the cooler is filled, but Burger Buns in dry storage is not.
+            session.Screen.Type("Location pick", "Walk-in Cooler");
             session.Screen.Tap("(Save)");
             session.Shows("ALERT Error: Must fill all inventory entries");
             session.Screen.Tap("(OK)");

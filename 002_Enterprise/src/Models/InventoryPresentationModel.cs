@@ -40,6 +40,7 @@ namespace Enterprise.Models
             DataObj = model.DataObj;
             Value = model.Value;
             Message = model.Message;
+            CanEdit = model.CanEdit;
             // Each item is wrapped in a presentation copy; a count whose CountTime is still
             // DateTime.MinValue shows as an empty string rather than its number, e.g. an uncounted
             // 0 shows blank. DataObj must not be null here or Select throws.

@@ -51,7 +51,7 @@ namespace Enterprise.ViewModels
                 var info = CacheManager.Instance.GetEntry<List<LoginModel.StoreInfoModel>>(CacheManager.Keys.Stores).SingleOrDefault(x => x.ID == storeId);
 
                 var presentation = new InventoryPresentationModel(data);
-                var grouping = presentation.InventoryList.GroupBy(x => x.LocName);
+                var grouping = presentation.InventoryList.GroupBy(x => x.LocName ?? string.Empty);
                 // "All" is added only when at least one item has a real location name, so it comes
                 // first in the key order.
                 if (grouping.Any(x => x.Key != string.Empty && x.Key != null))
@@ -59,8 +59,8 @@ namespace Enterprise.ViewModels
                     locationDictionary.Add("All", new ObservableCollection<InventoryPresentationModel.InventoryObj>(presentation.InventoryList));
                 }
                 // Items with a null or empty location map to "All". If "All" was already added
-                // above, AddRange will collide on that key.
-                locationDictionary.AddRange(grouping.ToDictionary(x => string.IsNullOrEmpty(x.Key) ? "All" : x.Key, x => new ObservableCollection<InventoryPresentationModel.InventoryObj>(x)));
+                // above, it holds them already, so their group is left out.
+                locationDictionary.AddRange(grouping.Where(x => x.Key != string.Empty || !locationDictionary.ContainsKey("All")).ToDictionary(x => string.IsNullOrEmpty(x.Key) ? "All" : x.Key, x => new ObservableCollection<InventoryPresentationModel.InventoryObj>(x)));
                 // Locations keeps the dictionary's insertion order, so "All" is the default
                 // selection whenever it exists.
                 Locations = locationDictionary.Keys.ToList();
@@ -192,9 +192,8 @@ namespace Enterprise.ViewModels
                 SaveIsLoading = false;
                 return;
             }
-            // The completeness check looks only at the currently shown list, not at every
-            // location.
-            if (!InventoryList.Any(x => (string.IsNullOrWhiteSpace(x.DisplayCount))))
+            // The completeness check looks at the same list the counts are taken from.
+            if (!(locationDictionary.ContainsKey("All") ? locationDictionary["All"] : InventoryList).Any(x => (string.IsNullOrWhiteSpace(x.DisplayCount))))
             {
                 // The weekend flag comes from the first entry's date, which is the same
                 // formattedDate for all entries. The list is empty if every count was blank, but
