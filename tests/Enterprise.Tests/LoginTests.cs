@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -13,6 +17,27 @@ namespace Enterprise.Tests
             session.Login(AppSession.Owner, "wrong");
             var text = session.Shows("=== Login ===", "Email/Password is incorrect");
             Assert.DoesNotContain("ALERT", text);
+        }
+
+        [Fact]
+        public void ALoginAnsweredWithAWebPageShowsAnErrorAndCanBeTriedAgain()
+        {
+            using var session = new AppSession();
+            var api = Environment.GetEnvironmentVariable("ENTERPRISE_API_URL");
+            // A network that answers every request with its own sign-in page, as some Wi-Fi does.
+            var portal = WebApplication.Create();
+            portal.Urls.Add("http://127.0.0.1:0");
+            portal.MapFallback(() => Results.Content("<html>Sign in to this Wi-Fi</html>", "text/html"));
+            portal.StartAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("ENTERPRISE_API_URL", portal.Urls.First() + "/api/");
+            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            session.Shows("=== Login ===", "ALERT Error");
+            portal.StopAsync().GetAwaiter().GetResult();
+
+            Environment.SetEnvironmentVariable("ENTERPRISE_API_URL", api);
+            session.Screen.Tap("(OK)");
+            session.Screen.Tap("(Login)");
+            session.Shows("=== Home ===", "Pat Lee");
         }
 
         [Fact]

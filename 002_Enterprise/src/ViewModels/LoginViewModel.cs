@@ -93,11 +93,11 @@ namespace Enterprise.ViewModels
         {
             App.Service = new Service(repository);
             await LoadData(App.Service.LoginAsync());
-            // The null check only guards this line. The next line dereferences Data regardless.
+            // A failed request leaves Data null, which counts as a failed login with no message.
             bool successfulLogin = Data != null ? Data.Value : false;
             // This compares against an exact server message string, so a wording change on the
             // server will break the flag.
-            LoginIncorrect = Data.Message == "Email/Password is incorrect";
+            LoginIncorrect = Data?.Message == "Email/Password is incorrect";
             if (successfulLogin)
             {
                 // Credentials are saved only on manual login with "remember" ticked, and cleared
@@ -118,7 +118,7 @@ namespace Enterprise.ViewModels
             {
                 // An incorrect-password failure is shown by the LoginIncorrect binding, not an
                 // alert. Other failures show the server message.
-                await Application.Current.MainPage.DisplayAlert("Error", Data.Message, "OK");
+                await Application.Current.MainPage.DisplayAlert("Error", Data?.Message, "OK");
             }
         }
         private async Task LoginIfRemembered()
