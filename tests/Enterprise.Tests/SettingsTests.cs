@@ -99,6 +99,10 @@ namespace Enterprise.Tests
             session.Login(AppSession.Owner, AppSession.OwnerPassword);
             session.Screen.Tap("Settings");
             Settings.Down(session, "Corp Id");
+            session.Screen.Type("Order amount", "");
+            session.Screen.Tap("(Save)");
+            session.Shows("ALERT Error: Order amount must be a number");
+            session.Screen.Tap("(OK)");
             session.Screen.Type("Order amount", "3");
             Settings.Save(session);
 

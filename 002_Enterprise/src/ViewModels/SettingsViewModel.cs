@@ -77,6 +77,12 @@ namespace Enterprise.ViewModels
         /// </summary>
         async Task SaveSettings()
         {
+            // A threshold that is empty or not a number saves nothing.
+            if (!decimal.TryParse(OrdMaxAmt, out _))
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", "Order amount must be a number", "OK");
+                return;
+            }
             // Walks positions 0..n-1 and finds the row whose Order equals that position, so the
             // saved array comes out sorted by Order no matter how the rows were shifted.
             for (int i = 0; i < App.SettingsConfigArray.Count(); i++)
@@ -99,8 +105,6 @@ namespace Enterprise.ViewModels
                     }
                 }
             }
-            // decimal.Parse throws on empty or non-numeric text, which aborts the save before the
-            // properties are written to disk.
             await CacheManager.Instance.AddPersistentEntry(CacheManager.Keys.OrdMaxAmt, decimal.Parse(OrdMaxAmt));
             await Application.Current.SavePropertiesAsync();
             // The title is formatted as currency in the current culture; a threshold of 25 gives
