@@ -206,6 +206,7 @@ namespace Enterprise.ViewModels
                 await navigationHelper.NavigateTo(new MessageDetailsPage(selectedMail.EntID));
                 // Marks the mail as read only after navigation to the details page has completed.
                 await App.Service.MarkEmailAsReadAsync(selectedMail.EntID);
+                selectedMail.IsRead = true;
             }
             else if (SentIsSelected)
             {
