@@ -24,7 +24,7 @@ namespace Enterprise.ViewModels
         {
             // InboxUnreadIsVisible raises no change notification of its own, so it is raised here
             // for the view that was bound before the count came.
-            InboxUnreadIsVisible = data.UnReadMails > 0;
+            InboxUnreadIsVisible = data?.UnReadMails > 0;
             OnPropertyChanged(nameof(InboxUnreadIsVisible));
         }
 
