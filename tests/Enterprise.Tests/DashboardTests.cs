@@ -224,6 +224,24 @@ namespace Enterprise.Tests
             Assert.Empty(Dashboard.RowNames(text));
         }
 
+        [Fact]
+        public void WithEveryColumnSwitchedOffTheDashboardStillListsTheStoresAndTheTotal()
+        {
+            using var session = new AppSession();
+            session.Login(AppSession.Owner, AppSession.OwnerPassword);
+            session.Screen.Tap("Settings");
+            foreach (var name in Settings.Rows(session.Text)) Settings.SwitchOff(session, name);
+            Settings.Save(session);
+            Settings.ResetKpiName();
+
+            session.Screen.Back();
+            session.Screen.Tap("Dashboard");
+            Dashboard.ChooseDates(session, "12/09/2026", "12/09/2026");
+            session.Screen.Tap("(Show All Stores)");
+            var text = session.Shows("Total Net Sales | $410.62", "Airport");
+            Assert.Equal(new[] { "Airport", "Downtown", "Harbor", "Riverside" }, Dashboard.RowNames(text).OrderBy(n => n));
+        }
+
         /// <summary>
         /// Records the dashboard requests of the session's user (the app's own Service, posting
         /// to the same stand-in).

@@ -101,9 +101,8 @@ namespace Enterprise.ViewModels
                 // ungrouped list.
                 groupStoresShown = !ShowGroups && showGroups;
                 SalesDataList = data.DataObjList;
-                // Sorting by the first column assumes ColumnHeaders is non-empty. With no settings
-                // enabled, index 0 throws.
-                SortColumn(ColumnHeaders[0], true);
+                // Sorting by the first column; with no settings enabled there is none to sort by.
+                if (ColumnHeaders.Count > 0) { SortColumn(ColumnHeaders[0], true); }
                 NetSalesAmt = data.TotalSales;
                 SalesGroupDataList = data.GroupsList;
                 //Data is available
