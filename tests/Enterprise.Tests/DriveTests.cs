@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using Enterprise.Models.DriverModels;
@@ -73,8 +74,9 @@ namespace Enterprise.Tests
 
         /// <summary>
         /// Riverside's first answer (no drivers) leaves the lists empty with no message; the next
-        /// 30 s refresh shows the server's message. The refresh stops while the map covers the
-        /// tracker, and the map's Back starts it again.
+        /// 30 s refresh shows the server's message, raising its changes on the main thread as bound
+        /// views need. The refresh stops while the map covers the tracker, and the map's Back
+        /// starts it again.
         /// </summary>
         [Fact]
         public void TrackerRefreshesEvery30SecondsWhileShownAndTheAllOrdersMapPausesIt()
@@ -82,6 +84,9 @@ namespace Enterprise.Tests
             string message = "No drivers dispatched at Riverside on " + DateTime.Today.ToString("MM-dd-yyyy");
             using var session = OpenTracker(Store(102, "Riverside"));
             Assert.DoesNotContain(message, session.Shows("No data found."));
+            bool changedOffMainThread = false;
+            session.Screen.Invoke(() => ((INotifyPropertyChanged)session.Screen.CurrentPage.BindingContext).PropertyChanged +=
+                (o, e) => changedOffMainThread |= Xamarin.Forms.Device.IsInvokeRequired);
 
             session.Screen.Tap("(All orders map)");
             session.Shows("=== Map ===", "All orders", "web: http://drivemap.example/GMap/MOB_GET_DriveMapView?GarsafenID=102&RequestType=1");
@@ -92,6 +97,7 @@ namespace Enterprise.Tests
             Thread.Sleep(31000);
             session.Screen.Settle();
             session.Shows(message);
+            Assert.False(changedOffMainThread);
             session.Screen.Back();
         }
     }

@@ -299,9 +299,9 @@ namespace Enterprise.ViewModels
             {
                 autoRefresh = new System.Timers.Timer();
                 autoRefresh.Interval = 30000; //milliseconds
-                // Elapsed fires on a thread-pool thread, so the refresh and the property changes
-                // it raises run off the UI thread.
-                autoRefresh.Elapsed += (o, e) => { RefreshDriversAndOrders(o, e); };
+                // Elapsed fires on a thread-pool thread, so the refresh is handed to the UI thread,
+                // where the property changes it raises belong.
+                autoRefresh.Elapsed += (o, e) => { Device.BeginInvokeOnMainThread(() => RefreshDriversAndOrders(o, e)); };
                 autoRefresh.Enabled = true;
             }
         }
@@ -477,9 +477,8 @@ namespace Enterprise.ViewModels
         {
             if (rsp != null && rsp.Success)
             {
-                // With zero drivers the previous driver and order lists stay in place and the
-                // timer is not re-enabled, but the KPIs are still replaced and the no-data panel
-                // stays visible.
+                // With zero drivers the driver and order lists are emptied and the timer is not
+                // re-enabled, but the KPIs are still replaced and the data panel is shown.
                 if (rsp.Drivers.Count > 0)
                 {
                     if (autoRefresh != null && !autoRefresh.Enabled)
@@ -505,6 +504,11 @@ namespace Enterprise.ViewModels
                         });
                     });
                     OrderList = makeOrderList;
+                }
+                else
+                {
+                    DriverList = rsp.Drivers;
+                    OrderList = new List<DriverOrderPresentationModel>();
                 }
                 SummaryListOfKPIs = GetKPIList(rsp);
                 ShowAllNoStoreData = true;
