@@ -7,14 +7,13 @@ namespace Enterprise.Views.UserControls
     public class DeliveredConverter : IValueConverter
     {
         /// <summary>
-        /// Never assigned in the shown code.
+        /// The last bound value converted.
         /// </summary>
         private object originalVal;
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The incoming value is replaced, so the result does not depend on the bound value.
-            value = originalVal;
+            originalVal = value;
             return (int)parameter / (int)value == 1;
         }
 
