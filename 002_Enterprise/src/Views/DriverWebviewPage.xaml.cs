@@ -18,7 +18,7 @@ namespace Enterprise.Views
 
             BindingContext = viewModel;
 
-            // The web view's properties are not bindable from XAML, so they are set here.
+            // The web view's properties are set here from the view model.
             MapView.SourceUri = viewModel.Source_URL;
             MapView.ViewIsVisible = true;
 

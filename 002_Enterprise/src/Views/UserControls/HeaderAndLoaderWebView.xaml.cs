@@ -10,7 +10,7 @@ namespace Enterprise.Views.UserControls
         /// <summary>
         /// Bindable property for <see cref="ICommand"/> property - LoadingFinishedCommand
         /// </summary>
-        public readonly BindableProperty LoadingFinishedCommandProperty =
+        public static readonly BindableProperty LoadingFinishedCommandProperty =
             BindableProperty.Create(
                 "LoadingFinishedCommand",
                 typeof(ICommand),
@@ -19,7 +19,7 @@ namespace Enterprise.Views.UserControls
         /// <summary>
         /// Bindable property for <see cref="bool"/> property - LoaderIsVisible
         /// </summary>
-        public readonly BindableProperty LoaderIsVisibleProperty =
+        public static readonly BindableProperty LoaderIsVisibleProperty =
             BindableProperty.Create(
                 "LoaderIsVisible",
                 typeof(bool),
@@ -30,7 +30,7 @@ namespace Enterprise.Views.UserControls
         /// <summary>
         /// Bindable property for <see cref="bool"/> property - ViewIsVisible
         /// </summary>
-        public readonly BindableProperty ViewIsVisibleProperty =
+        public static readonly BindableProperty ViewIsVisibleProperty =
             BindableProperty.Create(
                 "ViewIsVisible",
                 typeof(bool),
@@ -41,7 +41,7 @@ namespace Enterprise.Views.UserControls
         /// <summary>
         /// Bindable property for <see cref="int"/> property - LoaderHeightRequest
         /// </summary>
-        public readonly BindableProperty LoaderHeightRequestProperty =
+        public static readonly BindableProperty LoaderHeightRequestProperty =
             BindableProperty.Create(
                 "LoaderHeightRequest",
                 typeof(int),
@@ -52,7 +52,7 @@ namespace Enterprise.Views.UserControls
         /// <summary>
         /// Bindable property for <see cref="bool"/> property - LoaderIsRunning
         /// </summary>
-        public readonly BindableProperty LoaderIsRunningProperty =
+        public static readonly BindableProperty LoaderIsRunningProperty =
             BindableProperty.Create(
                 "LoaderIsRunning",
                 typeof(bool),
@@ -63,7 +63,7 @@ namespace Enterprise.Views.UserControls
         /// <summary>
         /// Bindable property for <see cref="string"/> property - SourceUri
         /// </summary>
-        public readonly BindableProperty UriProperty =
+        public static readonly BindableProperty SourceUriProperty =
             BindableProperty.Create(
                 "SourceUri",
                 typeof(string),
@@ -137,8 +137,8 @@ namespace Enterprise.Views.UserControls
         {
             // Stored under the name "SourceUri", which is the name OnPropertyChanged compares
             // against.
-            get { return (string)GetValue(UriProperty); }
-            set { SetValue(UriProperty, value); }
+            get { return (string)GetValue(SourceUriProperty); }
+            set { SetValue(SourceUriProperty, value); }
         }
         /// <summary>
         /// Base call must come first so bindable property plumbing and listeners still see every
@@ -148,8 +148,8 @@ namespace Enterprise.Views.UserControls
         {
             base.OnPropertyChanged(propertyName);
 
-            // UriProperty was registered as "SourceUri", so this matches changes to SourceUri.
-            if (propertyName == UriProperty.PropertyName)
+            // Registered as "SourceUri", so this matches changes to SourceUri.
+            if (propertyName == SourceUriProperty.PropertyName)
             {
             }
         }
