@@ -492,15 +492,15 @@ namespace Enterprise.ViewModels
                         sortFn = c =>
                         {
                             var propValue = c.GetType().GetTypeInfo().GetDeclaredProperty(Constants.KPIPropertyNames[label]).GetValue(c);
-                            if (double.TryParse(propValue.ToString(), out var value))
+                            if (double.TryParse(propValue?.ToString(), out var value))
                             {
                                 return value;
                             }
-                            if (double.TryParse(propValue.ToString(), NumberStyles.Currency, CultureInfo.CurrentCulture, out value))
+                            if (double.TryParse(propValue?.ToString(), NumberStyles.Currency, CultureInfo.CurrentCulture, out value))
                             {
                                 return value;
                             }
-                            if (double.TryParse(propValue.ToString().TrimEnd('%'), out value))
+                            if (double.TryParse(propValue?.ToString().TrimEnd('%'), out value))
                             {
                                 return value;
                             }

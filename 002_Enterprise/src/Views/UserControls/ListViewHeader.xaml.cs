@@ -107,16 +107,16 @@ namespace Enterprise.Views.UserControls
                             // first try to convert to double in case of 90.44 (i.e. number)
                             // second try to convert to double in case of 90.44$(i.e. currency)
                             // third try to convert to double in case of 90.44% (i.e. percentage)
-                            if (double.TryParse(value.ToString(), out num))
+                            if (double.TryParse(value?.ToString(), out num))
                             {
                                 return num;
                             }
-                            else if (double.TryParse(value.ToString(), System.Globalization.NumberStyles.Currency,
+                            else if (double.TryParse(value?.ToString(), System.Globalization.NumberStyles.Currency,
                                 System.Globalization.CultureInfo.CurrentCulture, out num))
                             {
                                 return num;
                             }
-                            else if (double.TryParse(value.ToString().TrimEnd('%'), out num))
+                            else if (double.TryParse(value?.ToString().TrimEnd('%'), out num))
                             {
                                 return num;
                             }
