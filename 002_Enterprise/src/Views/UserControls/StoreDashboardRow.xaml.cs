@@ -42,8 +42,6 @@ namespace Enterprise.Views.UserControls
             int j = 0;
             int actualIndex = 0;
             // j counts filled columns and actualIndex walks the settings, skipping disabled ones.
-            // If GetOrderedKPIValues stopped early, the loop ends once j reaches that shorter
-            // count.
             for (j = 0; j < orderedKpiValues.Count; ++actualIndex)
             {
                 if (App.SettingsConfigArray[actualIndex].Enabled)
@@ -124,10 +122,9 @@ namespace Enterprise.Views.UserControls
                     catch (System.Exception)
                     {
                         result.Add(string.Empty);
-                        // On a failed lookup an empty cell is added and every later setting is
-                        // skipped, so the row ends up with fewer cells than there are enabled
-                        // settings.
-                        break;
+                        // On a failed lookup an empty cell is added and the later settings still
+                        // follow, so each cell stays under its header.
+                        continue;
                     }
                 }
             }
