@@ -102,7 +102,10 @@ namespace Enterprise.ViewModels
                 groupStoresShown = !ShowGroups && showGroups;
                 SalesDataList = data.DataObjList;
                 // Sorting by the first column; with no settings enabled there is none to sort by.
-                if (ColumnHeaders.Count > 0) { SortColumn(ColumnHeaders[0], true); }
+                if (ColumnHeaders.Count > 0)
+                {
+                    SortColumn(ColumnHeaders[0], true);
+                }
                 NetSalesAmt = data.TotalSales;
                 SalesGroupDataList = data.GroupsList;
                 //Data is available
