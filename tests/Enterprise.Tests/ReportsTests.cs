@@ -138,6 +138,17 @@ namespace Enterprise.Tests
             Assert.DoesNotContain("Breakfast", text);
         }
 
+        // J21 over several days: a day part's average is its net sales over its orders
+        [Fact]
+        public void SalesByDayPartOverSeveralDaysAveragesNetSalesOverAllOrders()
+        {
+            using var session = new AppSession();
+            LogIn(session, AppSession.Owner, AppSession.OwnerPassword);
+            // Downtown's lunch: one order on 12/07 (set C), three on 12/08 (set A).
+            GetReport(session, "Sales By Day Part", "12/07/2026", "12/08/2026", "Downtown");
+            session.Shows("=== Sales By Day Part ===", "Lunch | $98.46 | 4 | $24.62 | 0");
+        }
+
         // J18
         [Fact]
         public void DayPartAndOrderTypeRowsOpenTheirOrders()

@@ -10,7 +10,7 @@ namespace Enterprise.Utils.ModelTransformers
 {
 	/// <summary>
 	/// Collapses per-day day-part rows into one row per DayPart, summing sales and counts and
-	/// averaging the per-day average order.
+	/// taking the average order from the sums.
 	/// </summary>
 	class SalesByDayPartModelTransformer : ModelTransformer<SalesByDayPartModel, SalesByDayPartPresentationModel>
 	{
@@ -69,11 +69,10 @@ namespace Enterprise.Utils.ModelTransformers
 				transformedDayPartObj.NetSales = keyValuePair.Value.GetSumOfProperty(x => x.NetSales);
 				transformedDayPartObj.OrdCnt = keyValuePair.Value.GetSumOfProperty(x => x.OrdCnt);
 				transformedDayPartObj.VoidCnt = keyValuePair.Value.GetSumOfProperty(x => x.VoidCnt);
-				// Plain mean of daily averages, not NetSales / OrdCnt; e.g. days averaging 10.00
-				// and 20.00 give 15.00 whatever their order counts. Count is never zero because
-				// each group has a row.
+				// Net sales over orders of all days, e.g. $10.00 on one order and $60.00 on three
+				// give $17.50; 0 when the day part has no orders (only voids).
 				transformedDayPartObj.AvgOrder = Math.Round(
-					keyValuePair.Value.GetSumOfProperty(x => x.AvgOrder) / keyValuePair.Value.Count, 2, MidpointRounding.AwayFromZero);
+					transformedDayPartObj.OrdCnt != 0 ? transformedDayPartObj.NetSales / transformedDayPartObj.OrdCnt : 0, 2, MidpointRounding.AwayFromZero);
 				dayPartsList.Add(transformedDayPartObj);
 			}
 			return dayPartsList;
