@@ -175,6 +175,15 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void AGroupRowSumsTheStoresOfItsSubgroupsAtEveryLevel()
+        {
+            // Downtown (North), Midtown (Metro, under North), Uptown (Hill, under Metro): sets B, C, C.
+            using var session = Dashboard.Open("regional@example.com", "regional123");
+            Dashboard.ChooseDates(session, "12/09/2026", "12/09/2026");
+            session.Shows("row: North (3) | $255.69", "row: Metro (2) | $150.76", "row: Hill (1) | $75.38");
+        }
+
+        [Fact]
         public void AGroupsStoresOpenOnADashboardOfTheirOwn()
         {
             using var session = Dashboard.Open();

@@ -109,10 +109,11 @@ namespace Enterprise.Utils.ModelTransformers
             var prevSalesTotal = entry.Value.GetSumOfProperty(p => p.PrevSales);
             var lastYearSalesTotal = entry.Value.GetSumOfProperty(p => p.LastYearSales);
             var laborAmtTotal = entry.Value.GetSumOfProperty(p => p.LaborAmt);
-            // Plain mean of store check averages, unweighted by order count, e.g. stores at $10
-            // and $20 give $15.
-            var checkAvg = (entry.Value.Count > 0) ? (entry.Value.GetSumOfProperty(p => p.CheckAvg) / entry.Value.Count) : 0;
-            // Don't calculate CheckAvg if there is no child Store Data
+            // Net sales over the stores' orders, e.g. $10 on one order and $60 on three give
+            // $17.50.
+            var ordCntTotal = entry.Value.GetSumOfProperty(p => p.OrdCnt);
+            var checkAvg = (ordCntTotal > 0) ? (netSalesTotal / ordCntTotal) : 0;
+            // Don't calculate CheckAvg if the stores have no orders
 
             convertedGroupSales.GroupDataObjList = ConvertSalesObjListToPresentationList(entry.Value);
             // Requires a non-empty list; the name takes the first store's GroupName and shows the
@@ -202,8 +203,15 @@ namespace Enterprise.Utils.ModelTransformers
                 root.Children.AddRange(children);
                 RemoveChildrenNodes(root, groups);
 
-                // Rebuilds the row to include direct children's stores; children are rebuilt
-                // later, so grandchildren's stores are not included.
+                // Count is captured once; recursion only removes from groups, not from
+                // root.Children.
+                for (int i = 0, count = root.Children.Count; i < count; i++)
+                {
+                    root.Children[i] = CreateGroupTree(root.Children[i], groups, level + 1);
+                }
+
+                // Rebuilds the row after the children, whose SalesList then holds their own
+                // subgroups' stores too, so every store below this group is included.
                 root.GroupObj = CreateNewGroupWithChildren(root.Id, root, children);
 
                 if (level > 1)
@@ -212,30 +220,24 @@ namespace Enterprise.Utils.ModelTransformers
                     // the default padding again.
                     root.GroupObj.GroupPadding = new Thickness(level * 16, 0, 0, 0); 
                 }
-
-                // Count is captured once; recursion only removes from groups, not from
-                // root.Children.
-                for (int i = 0, count = root.Children.Count; i < count; i++)
-                {
-                    root.Children[i] = CreateGroupTree(root.Children[i], groups, level + 1);
-                }
             }
             return root;
         }
 
         /// <summary>
         /// Returns null for a node without stores, which is the case for the synthetic root.
+        /// Otherwise the parent's SalesList takes in its children's stores.
         /// </summary>
         private MobileSalesPresentationModel.SalesGroupObj CreateNewGroupWithChildren(int groupId, GroupNode parent, List<GroupNode> children)
         {
             if (parent.SalesList != null && parent.SalesList.Count > 0)
             {
-                var newList = parent.SalesList
+                parent.SalesList = parent.SalesList
                     .Concat(children
                         .SelectMany(x => x.SalesList))
                     .ToList();
 
-                return ConvertToGroupObj(new KeyValuePair<int, List<MobileSalesModel.SalesObj>>(groupId, newList));
+                return ConvertToGroupObj(new KeyValuePair<int, List<MobileSalesModel.SalesObj>>(groupId, parent.SalesList));
             }
             else
             {
@@ -309,8 +311,9 @@ namespace Enterprise.Utils.ModelTransformers
             // Before 07:00 the business day is yesterday, and the text is left empty.
             if (GetCurrentBizDate() == DateTime.Today)
             {
-                var timeSpan = new TimeSpan(DateTime.Now.Ticks - (DateTime.Parse(date)).Ticks);
-                // Absolute value means timestamps in the future are still described as "ago".
+                var timeSpan = new TimeSpan(DateTime.Now.Ticks - (DateTime.Parse(date)).Ticks).Duration();
+                // Absolute values mean timestamps in the future are still described as "ago",
+                // with a count that is not negative.
                 var difference = Math.Abs(timeSpan.TotalSeconds);
                 if(difference < 60)
                 {
