@@ -1006,6 +1006,9 @@ namespace Enterprise.ViewModels
             QuarterIsSelected = interval == TimeInterval.QuarterHour;
             HalfIsSelected = interval == TimeInterval.HalfHour;
             HourIsSelected = interval == TimeInterval.Hour;
+            ((Command)QuarterHourTimeIntervalCommand).ChangeCanExecute();
+            ((Command)HalfHourTimeIntervalCommand).ChangeCanExecute();
+            ((Command)HourTimeIntervalCommand).ChangeCanExecute();
         }
 
         #region These methods manage page display
@@ -1024,6 +1027,10 @@ namespace Enterprise.ViewModels
             SalesByOrderTypeIsCurrentPage = currentTab == BreakdownTabs.SalesByOrderType;
             SalesByCategoryIsCurrentPage = currentTab == BreakdownTabs.SalesByCategory;
             SalesByDayPartIsCurrentPage = currentTab == BreakdownTabs.SalesByDayPart;
+            ((Command)SalesByTimeCommand).ChangeCanExecute();
+            ((Command)SalesByOrderTypeCommand).ChangeCanExecute();
+            ((Command)SalesByCategoryCommand).ChangeCanExecute();
+            ((Command)SalesByDayPartCommand).ChangeCanExecute();
         }
         #endregion
 
