@@ -478,16 +478,16 @@ namespace Enterprise.ViewModels
         }
 
         /// <summary>
-        /// These are all inclusive start dates ending on currentBizDate. For example, on 15 Mar the
-        /// month tab starts on 1 Mar and the 30-day tab on 14 Feb.
+        /// These are all inclusive start dates ending on currentBizDate. For example, on 15 Mar 2026
+        /// the month tab starts on 1 Mar and the 30-day tab on 14 Feb.
         /// </summary>
         private void SetDateTabTimes(DateTime currentBizDate)
         {
             yearDate = new DateTime(currentBizDate.Year, 1, 1);
             monthDate = new DateTime(currentBizDate.Year, currentBizDate.Month, 1);
             weekDate = currentBizDate.StartOfWeek(DayOfWeek.Monday);
-            last30DaysDate = currentBizDate.AddDays(-30);
-            last60DaysDate = currentBizDate.AddDays(-60);
+            last30DaysDate = currentBizDate.AddDays(-29);
+            last60DaysDate = currentBizDate.AddDays(-59);
         }
     }
 }
