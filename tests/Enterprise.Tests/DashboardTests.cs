@@ -304,7 +304,7 @@ namespace Enterprise.Tests
 
             var tabs = new (string Tab, DateTime Start)[]
             {
-                ("WTD", week), ("MTD", month), ("YTD", year), ("30 Days", b.AddDays(-30)), ("60 Days", b.AddDays(-60)),
+                ("WTD", week), ("MTD", month), ("YTD", year), ("30 Days", b.AddDays(-29)), ("60 Days", b.AddDays(-59)),
                 ("12 Months", b.AddYears(-1)), ("Today", b)
             };
             foreach (var (tab, start) in tabs)

@@ -265,9 +265,9 @@ namespace Enterprise.Views.UserControls
             monthDate = new DateTime(currentBizDate.Year, currentBizDate.Month, 1);
 
             weekDate = currentBizDate.StartOfWeek(weekStartDay);
-            // Subtracting 30 days spans 31 calendar days including the business date.
-            last30DaysDate = currentBizDate.AddDays(-30);
-            last60DaysDate = currentBizDate.AddDays(-60);
+            // Subtracting 29 days spans 30 calendar days including the business date.
+            last30DaysDate = currentBizDate.AddDays(-29);
+            last60DaysDate = currentBizDate.AddDays(-59);
             last12MonthsDate = currentBizDate.AddYears(-1);
 
             UpdateDateTabs();
