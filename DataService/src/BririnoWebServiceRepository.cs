@@ -98,19 +98,19 @@ namespace DataService
         /// <summary>
         /// API POST request
         /// </summary>
-        /// <param name="url"></param>
+        /// <param name="soapMethod"></param>
         /// <param name="postMessage">The POST body</param>
         /// <returns></returns>
-        public async Task<string> PostAsync(string url, object postMessage, string xmlRoot)
+        public async Task<string> PostAsync(string soapMethod, object postMessage, string xmlRoot)
         {
             // The JSON body is embedded in CDATA; a "]]>" in it is split across two sections.
-            string soapRequest = ConstructSoapRequest(url,
+            string soapRequest = ConstructSoapRequest(soapMethod,
                                                        JsonConvert.SerializeObject(postMessage));
 
             // Headers must be set from the exact envelope string that is sent, since the signature
             // covers that text byte for byte.
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, new Uri(BASE_URI));
-            SetHeaders(url, soapRequest, request.Headers);
+            SetHeaders(soapMethod, soapRequest, request.Headers);
 
             string soapResponse = await ReadXmlResponse(request, soapRequest);
             // xmlRoot names the SOAP method; the parser looks for an element named xmlRoot +
@@ -119,12 +119,12 @@ namespace DataService
         }
                  
 
-        private void SetHeaders(string url, string postBody, HttpRequestHeaders headers)
+        private void SetHeaders(string soapMethod, string postBody, HttpRequestHeaders headers)
         {
             long timeStamp = GetTimeStamp();
             string signatureHash = GetSignatureHash(timeStamp, postBody, SECRET);
 
-            headers.Add("SOAPAction", "http://bririno.com/api/services/" + url);
+            headers.Add("SOAPAction", "http://bririno.com/api/services/" + soapMethod);
             headers.Add("X-Stamp", timeStamp.ToString());
             headers.Add("X-Signature", signatureHash);
         }
@@ -134,7 +134,7 @@ namespace DataService
             return "<![CDATA[" + request.Replace("]]>", "]]]]><![CDATA[>") + "]]>";
         }
 
-        private string ConstructSoapRequest(string soapMethod, string inputXML)
+        private string ConstructSoapRequest(string soapMethod, string inputJson)
         {
             string soapRequest =
                 $@"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -142,7 +142,7 @@ namespace DataService
                     <soap:Body>
                         <{soapMethod} xmlns=""http://bririno.com/api/services"">
                             <request>
-                                {CDataWrapper(inputXML)}
+                                {CDataWrapper(inputJson)}
                             </request>
                         </{soapMethod}>
                     </soap:Body>
@@ -187,7 +187,7 @@ namespace DataService
             return newString.ToString();
         }
 
-        private string ParseSoapResponseIntoJson(string response, string url)
+        private string ParseSoapResponseIntoJson(string response, string xmlRoot)
         {
             // Null characters would make XDocument.Parse throw, so they are stripped first.
             var text =  RemoveNullCharacters(response);
@@ -195,7 +195,7 @@ namespace DataService
             XDocument doc = XDocument.Parse(text);
             const string ns = "http://bririno.com/api/services";
 
-            var result = doc.Descendants(XNamespace.Get(ns) + url + "Response").FirstOrDefault();
+            var result = doc.Descendants(XNamespace.Get(ns) + xmlRoot + "Response").FirstOrDefault();
 
             // If no such element exists, result is null and this throws NullReferenceException;
             // Value joins all descendant text into one string.
