@@ -31,7 +31,7 @@ namespace Utilities
                 returnList.Add(Transform(item));
             }
 
-            return returnList.ToList();
+            return returnList;
         }
     }
 }

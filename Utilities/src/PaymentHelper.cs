@@ -41,7 +41,7 @@ namespace Utilities
                     multiplier = multiplier + 1;
                 }
 
-                var nextPrice = (int)(multiplier * pricePoints[i]);
+                var nextPrice = multiplier * pricePoints[i];
 
                 // Equal results are skipped, so 20 yields only 20, 50, 100.
                 if (!finalPriceList.Contains(nextPrice))

@@ -109,14 +109,12 @@ namespace Utilities
 
         public static Type GetUnderlyingType(this Type type)
         {
-            var result = type;
-
-            if (result.GetTypeInfo().IsGenericType && result.GetGenericTypeDefinition() == typeof(Nullable<>))
+            if (type.GetTypeInfo().IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>))
             {
-                return Nullable.GetUnderlyingType(result);
+                return Nullable.GetUnderlyingType(type);
             }
 
-            return result;
+            return type;
         }
 
         /// <summary>
@@ -223,9 +221,7 @@ namespace Utilities
                 return null;
 
 
-            var attributes = prop.GetCustomAttributes();
-
-            return attributes?.ToList();
+            return prop.GetCustomAttributes()?.ToList();
         }
     }
 }

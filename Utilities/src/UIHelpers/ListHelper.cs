@@ -28,13 +28,11 @@ namespace Utilities.UIHelpers
             currentColumn = columnLabel;
             if (!descending)
             {
-                var orderedList = list.OrderBy(column).ToList();
-                return orderedList;
+                return list.OrderBy(column).ToList();
             }
             else
             {
-                var orderedList = list.OrderByDescending(column).ToList();
-                return orderedList;
+                return list.OrderByDescending(column).ToList();
             }
         }
 
