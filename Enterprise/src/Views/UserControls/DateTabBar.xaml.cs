@@ -245,7 +245,7 @@ namespace Enterprise.Views.UserControls
             WTDGesture.BindingContext = this;
             Last30DaysGesture.BindingContext = this;
             Last60DaysGesture.BindingContext = this;
-            Last12MothsGesture.BindingContext = this;
+            Last12MonthsGesture.BindingContext = this;
             RangeSelectionButton.BindingContext = this;
             Root.BindingContext = this;
             WeekStartDayView.BindingContext = this;
