@@ -293,8 +293,7 @@ namespace Enterprise.Utils.ModelTransformers
 
         private Dictionary<int, List<MobileSalesModel.SalesObj>> ConvertSalesObjListToGroupsDictionary(List<MobileSalesModel.SalesObj> dataObjList)
         {
-            var group = dataObjList.GroupBy(x => x.Store.GroupID);
-            return group.ToDictionary(x => x.Key, x => x.ToList());
+            return dataObjList.GroupBy(x => x.Store.GroupID).ToDictionary(x => x.Key, x => x.ToList());
         }
 
 
