@@ -25,7 +25,7 @@ namespace Enterprise.Utils.ModelTransformers
             // to double, so parsing and formatting must both use the current culture; a culture
             // change between the two steps would make these parses throw or misread.
             double ttlTipsGrandTotal = employeeobjList.GetSumOfProperty(p => double.Parse(p.TtlTipsEmpTotal, NumberStyles.Currency));
-            double salesGtandTotal = employeeobjList.GetSumOfProperty(p => double.Parse(p.SalesEmpTotal, NumberStyles.Currency));
+            double salesGrandTotal = employeeobjList.GetSumOfProperty(p => double.Parse(p.SalesEmpTotal, NumberStyles.Currency));
            
             payroll.RegHrsGrandTotal = employeeobjList.GetSumOfProperty(p => p.RegHrsEmpTotal);
             payroll.OTHrsGrandTotal = employeeobjList.GetSumOfProperty(p => p.OTHrsEmpTotal);
@@ -36,11 +36,11 @@ namespace Enterprise.Utils.ModelTransformers
             payroll.CCTipsGrandTotal = employeeobjList.GetSumOfProperty(p => double.Parse(p.CCTipsEmpTotal, NumberStyles.Currency)).ToString("C", CultureInfo.CurrentCulture);
             payroll.TtlTipsGrandTotal = ttlTipsGrandTotal.ToString("C", CultureInfo.CurrentCulture);
 
-            payroll.SalesGrandTotal = salesGtandTotal.ToString("C", CultureInfo.CurrentCulture);
+            payroll.SalesGrandTotal = salesGrandTotal.ToString("C", CultureInfo.CurrentCulture);
             // Tip percentage is computed from the summed totals, not by averaging employee
             // percentages, e.g. tips 30 and 20 on sales 100 and 300 give 12.5, not the mean of 30
             // and 6.67.
-            payroll.TipsPercentageGrandTotal = CalculateTipsPercentage(ttlTipsGrandTotal, salesGtandTotal);
+            payroll.TipsPercentageGrandTotal = CalculateTipsPercentage(ttlTipsGrandTotal, salesGrandTotal);
 
             payroll.MileageGrandTotal = employeeobjList.GetSumOfProperty(p => p.MileageEmpTotal);
 
@@ -87,8 +87,8 @@ namespace Enterprise.Utils.ModelTransformers
 
             // Total tips for an employee is cash tips plus credit-card tips, parsed back from each
             // week's formatted strings.
-            double templateTipsTotal = weekObjList.GetSumOfProperty(p => (double.Parse(p.TipsTotal, NumberStyles.Currency) + double.Parse(p.CCTipsTotal, NumberStyles.Currency)));
-            double templateSalesTotal = weekObjList.GetSumOfProperty(p => double.Parse(p.SalesTotal, NumberStyles.Currency));
+            double ttlTipsEmpTotal = weekObjList.GetSumOfProperty(p => (double.Parse(p.TipsTotal, NumberStyles.Currency) + double.Parse(p.CCTipsTotal, NumberStyles.Currency)));
+            double salesEmpTotal = weekObjList.GetSumOfProperty(p => double.Parse(p.SalesTotal, NumberStyles.Currency));
 
             employeeDetailObj.RegHrsEmpTotal = weekObjList.GetSumOfProperty(p => p.RegHrsTotal);
             employeeDetailObj.OTHrsEmpTotal = weekObjList.GetSumOfProperty(p => p.OTHrsTotal);
@@ -97,10 +97,10 @@ namespace Enterprise.Utils.ModelTransformers
             employeeDetailObj.GratEmpTotal = weekObjList.GetSumOfProperty(p => double.Parse(p.GratTotal, NumberStyles.Currency)).ToString("C", CultureInfo.CurrentCulture);
             employeeDetailObj.TipsEmpTotal = weekObjList.GetSumOfProperty(p => double.Parse(p.TipsTotal, NumberStyles.Currency)).ToString("C", CultureInfo.CurrentCulture);
             employeeDetailObj.CCTipsEmpTotal = weekObjList.GetSumOfProperty(p => double.Parse(p.CCTipsTotal, NumberStyles.Currency)).ToString("C", CultureInfo.CurrentCulture);
-            employeeDetailObj.TtlTipsEmpTotal = templateTipsTotal.ToString("C", CultureInfo.CurrentCulture);
+            employeeDetailObj.TtlTipsEmpTotal = ttlTipsEmpTotal.ToString("C", CultureInfo.CurrentCulture);
 
-            employeeDetailObj.SalesEmpTotal = templateSalesTotal.ToString("C", CultureInfo.CurrentCulture);
-            employeeDetailObj.TipsPercentageEmpTotal = CalculateTipsPercentage(templateTipsTotal, templateSalesTotal);
+            employeeDetailObj.SalesEmpTotal = salesEmpTotal.ToString("C", CultureInfo.CurrentCulture);
+            employeeDetailObj.TipsPercentageEmpTotal = CalculateTipsPercentage(ttlTipsEmpTotal, salesEmpTotal);
 
             employeeDetailObj.MileageEmpTotal = weekObjList.GetSumOfProperty(p => p.MileageTotal);
 

@@ -37,9 +37,9 @@ namespace Enterprise.Utils.ModelTransformers
 			// least one row, so indexing the first element later is valid.
 			var categoriesDictionary = categoriesList.GroupBy(x => x.ReportCatName).ToDictionary(x => x.Key, x => x.ToList());
 
-			var categoriesList4 = GetCategoryListForMultiDays(categoriesDictionary);
+			var categoriesAggregatedList = GetCategoryListForMultiDays(categoriesDictionary);
 
-			foreach (var transformedCategoryObj in categoriesList4)
+			foreach (var transformedCategoryObj in categoriesAggregatedList)
 			{
 				var categoryPresentationObj = new SalesByCategoryPresentationModel.CategoryPresentationObj();
 				categoryPresentationObj.AboveStoreID = transformedCategoryObj.AboveStoreID;

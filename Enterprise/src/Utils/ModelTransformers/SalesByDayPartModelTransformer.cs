@@ -32,12 +32,12 @@ namespace Enterprise.Utils.ModelTransformers
 
 			// Grouping is by DayPart alone, so rows from different dates merge into one output
 			// row.
-			var orderTypesDictionary = dayPartsList.GroupBy(x => x.DayPart)
+			var dayPartsDictionary = dayPartsList.GroupBy(x => x.DayPart)
 			                                       .ToDictionary(x => x.Key, x => x.ToList());
 
-			var orderTypesAggregatedList = GetDayPartsListForMultiDays(orderTypesDictionary);
+			var dayPartsAggregatedList = GetDayPartsListForMultiDays(dayPartsDictionary);
 
-			foreach (var transformedDayPartObj in orderTypesAggregatedList)
+			foreach (var transformedDayPartObj in dayPartsAggregatedList)
 			{
 				var dayPartPresentationObj = new SalesByDayPartPresentationModel.DayPartPresentationObj();
 				dayPartPresentationObj.AboveStoreID = transformedDayPartObj.AboveStoreID;
@@ -57,10 +57,10 @@ namespace Enterprise.Utils.ModelTransformers
 		}
 
 		private List<SalesByDayPartModel.DayPartObj> GetDayPartsListForMultiDays(
-			Dictionary<string, List<SalesByDayPartModel.DayPartObj>> orderTypesDictionary)
+			Dictionary<string, List<SalesByDayPartModel.DayPartObj>> dayPartsDictionary)
 		{
 			var dayPartsList = new List<SalesByDayPartModel.DayPartObj>();
-			foreach (var keyValuePair in orderTypesDictionary)
+			foreach (var keyValuePair in dayPartsDictionary)
 			{
 				var transformedDayPartObj = new SalesByDayPartModel.DayPartObj();
 				transformedDayPartObj.AboveStoreID = keyValuePair.Value[0].AboveStoreID;

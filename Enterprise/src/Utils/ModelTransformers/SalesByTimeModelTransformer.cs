@@ -26,17 +26,17 @@ namespace Enterprise.Utils.ModelTransformers
                 var quarterHourDataObjList = GetDataListByTimeInterval(model, x => x % 15 == 0);
                 // This dictionary holds the quarter-hour rows, grouped by their display label so
                 // the same time across several days or stores merges into one row.
-                var getHourDict = TransformSalesObjListToPresentationSalesObjList(quarterHourDataObjList).GroupBy(x => x.Time).ToDictionary(x => x.Key, x => x.ToList());
+                var quarterHourDict = TransformSalesObjListToPresentationSalesObjList(quarterHourDataObjList).GroupBy(x => x.Time).ToDictionary(x => x.Key, x => x.ToList());
                 // Starting at HalfHourInterval runs one pairing pass, so this yields half-hour
                 // totals.
-                var getHalfHourDict = TransformSalesObjListToPresentationSalesObjList(GetCalculatedTotalForTimeInterval((int)TimeInterval.HalfHourInterval, quarterHourDataObjList)).GroupBy(x => x.Time).ToDictionary(x => x.Key, x => x.ToList());
+                var halfHourDict = TransformSalesObjListToPresentationSalesObjList(GetCalculatedTotalForTimeInterval((int)TimeInterval.HalfHourInterval, quarterHourDataObjList)).GroupBy(x => x.Time).ToDictionary(x => x.Key, x => x.ToList());
                 // Starting at HourInterval runs two pairing passes (quarter to half, then half to
                 // hour), so this yields hourly totals.
-                var getQuarterHourDict = TransformSalesObjListToPresentationSalesObjList(GetCalculatedTotalForTimeInterval((int)TimeInterval.HourInterval, quarterHourDataObjList)).GroupBy(x => x.Time).ToDictionary(x => x.Key, x => x.ToList());
+                var hourDict = TransformSalesObjListToPresentationSalesObjList(GetCalculatedTotalForTimeInterval((int)TimeInterval.HourInterval, quarterHourDataObjList)).GroupBy(x => x.Time).ToDictionary(x => x.Key, x => x.ToList());
 
-                presModel.QuarterHourDataObjList = GetTimeListForMultiDays(getHourDict);
-                presModel.HalfHourDataObjList = GetTimeListForMultiDays(getHalfHourDict);
-                presModel.HourDataObjList = GetTimeListForMultiDays(getQuarterHourDict);
+                presModel.QuarterHourDataObjList = GetTimeListForMultiDays(quarterHourDict);
+                presModel.HalfHourDataObjList = GetTimeListForMultiDays(halfHourDict);
+                presModel.HourDataObjList = GetTimeListForMultiDays(hourDict);
             }
 
             ReflectionHelper.FillPropertyValuesFrom(model, presModel);
@@ -119,13 +119,11 @@ namespace Enterprise.Utils.ModelTransformers
         /// </summary>
         List<SalesByTimeModel.SalesObj> GetCalculatedTotalForTimeInterval(int timeInterval, List<SalesByTimeModel.SalesObj> list)
         {
-            var salesForTime = list;
-
             var tempList = new List<SalesByTimeModel.SalesObj>();
 
             if (timeInterval >= Enum.GetNames(typeof(TimeInterval)).Length)
             {
-                return salesForTime;
+                return list;
             }
 
             for (int i = 0; i < list.Count; i += 2)
@@ -143,7 +141,7 @@ namespace Enterprise.Utils.ModelTransformers
 
                     netSales = firstObj.NetSales + secondObj.NetSales;
                     orderCount = firstObj.OrdCnt + secondObj.OrdCnt;
-                    avgOrder = (orderCount != 0 && orderCount != 0) ? netSales / orderCount : 0;
+                    avgOrder = (orderCount != 0) ? netSales / orderCount : 0;
                     voidCount = firstObj.VoidCnt + secondObj.VoidCnt;
 
                 }
@@ -151,7 +149,7 @@ namespace Enterprise.Utils.ModelTransformers
                 {
                     netSales = list[i].NetSales;
                     orderCount = list[i].OrdCnt;
-                    avgOrder = (orderCount != 0 && orderCount != 0) ? netSales / orderCount : 0;
+                    avgOrder = (orderCount != 0) ? netSales / orderCount : 0;
                     voidCount = list[i].VoidCnt;
                 }
 

@@ -13,15 +13,15 @@ namespace Enterprise.Utils.ModelTransformers
             // Properties are copied by reflection first, so anything set afterwards overrides the
             // copied values.
             ReflectionHelper.FillPropertyValuesFrom(model, presModel);
-            presModel.NetSalesLaborList = GetListOf20(model.DataObj);
+            presModel.NetSalesLaborList = GetNetSalesLaborList(model.DataObj);
 
             return presModel;
         }
 
         /// <summary>
-        /// Converts every entry in the list; no limit of 20 is applied here. A null list throws.
+        /// Converts every entry in the list. A null list throws.
         /// </summary>
-        List<TopBottomNetSalesAndLaborPresentationModel.NetSalesLaborPresentationObj> GetListOf20(List<TopBottomNetSalesAndLaborModel.NetSalesLaborObj> modelList)
+        List<TopBottomNetSalesAndLaborPresentationModel.NetSalesLaborPresentationObj> GetNetSalesLaborList(List<TopBottomNetSalesAndLaborModel.NetSalesLaborObj> modelList)
         {
             var presModelList = new List<TopBottomNetSalesAndLaborPresentationModel.NetSalesLaborPresentationObj>();
 
