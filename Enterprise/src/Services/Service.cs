@@ -397,8 +397,7 @@ namespace Enterprise.Services
             // MM and dd are zero-padded and yyyy is four digits; day 5 of month 3 begins "03-05-".
             // The hyphens are literal characters. No format provider is passed, so the digits come
             // from the current culture's calendar.
-            string format = "MM-dd-yyyy";
-            return date.ToString(format);
+            return date.ToString("MM-dd-yyyy");
         }
     }
 }
