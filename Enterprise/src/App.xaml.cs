@@ -136,13 +136,12 @@ namespace Enterprise
                 int index = 0;
                 foreach(var item in SettingsConfigArray)
                 {
-                    string name = item.Name;
                     // Each name must occur exactly once among the values. SingleOrDefault throws
                     // on duplicates, and with no match the order key is null.
                     string order = SettingsOrderAndName.SingleOrDefault(x => x.Value == item.Name).Key;
 
 
-                    Current.Properties[name] = true;
+                    Current.Properties[item.Name] = true;
                     // The stored order is the array position, not Order, so positions run 0 to 24
                     // without the skipped numbers. For example, "Prev Wk Day %" is stored as 11.
                     Current.Properties[order] = index++;
