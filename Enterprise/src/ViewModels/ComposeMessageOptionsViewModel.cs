@@ -34,11 +34,11 @@ namespace Enterprise.ViewModels
             List<Enterprise.Models.LoginModel.StoreInfoModel> entry = CacheManager.Instance.GetEntry<List<Enterprise.Models.LoginModel.StoreInfoModel>>(CacheManager.Keys.Stores);
             // A null cache entry makes this loop throw, so the login stores must be cached before
             // this view model is built.
-            foreach (Enterprise.Models.LoginModel.StoreInfoModel loginModel in (IEnumerable<Enterprise.Models.LoginModel.StoreInfoModel>)entry)
+            foreach (Enterprise.Models.LoginModel.StoreInfoModel storeInfo in entry)
             {
                 ComposeMessageOptionsViewModel.Store store = new ComposeMessageOptionsViewModel.Store();
-                store.StoreNumber = loginModel.ID;
-                store.StoreName = loginModel.Name;
+                store.StoreNumber = storeInfo.ID;
+                store.StoreName = storeInfo.Name;
                 // Every store starts unselected, which matches the empty selectedStoreNumbers
                 // list. The two must stay in step for the toggling in SelectStore to work.
                 store.ShowSelected = false;
@@ -58,16 +58,16 @@ namespace Enterprise.ViewModels
             });
 
             //De/Select a store for the send to category
-            this.SelectStoreCommand = new Command((System.Action)(() => this.SelectStore()));
+            this.SelectStoreCommand = new Command(() => this.SelectStore());
 
             //Set up function for Labor command so that labor is selected, and the compose button becomes available if a store is selected as well
-            this.LaborCommand = new Command((System.Action)(() => this.SetSendToButton(true)));
+            this.LaborCommand = new Command(() => this.SetSendToButton(true));
 
             //Set up function for Employee command so that employee is selected, and the compose button becomes available if a store is selected as well
-            this.EmployeeCommand = new Command((System.Action)(() => this.SetSendToButton(false)));
+            this.EmployeeCommand = new Command(() => this.SetSendToButton(false));
 
             //Goes to the Compose Message Page and sends all the stores that have been selected
-            this.ComposeCommand = buttonHelper.CreateAsyncCommand((Func<System.Threading.Tasks.Task>)(() => this.navigationHelper.NavigateTo(new ComposeMessagePage(this.LaborIsSelected ? 1 : 0, this.CreateIntegerTableTypes(this.selectedStoreNumbers)))), (Func<bool>)(() => this.selectedStoreNumbers.Count > 0 && (LaborIsSelected || EmployeeIsSelected)));
+            this.ComposeCommand = buttonHelper.CreateAsyncCommand(() => this.navigationHelper.NavigateTo(new ComposeMessagePage(this.LaborIsSelected ? 1 : 0, this.CreateIntegerTableTypes(this.selectedStoreNumbers))), () => this.selectedStoreNumbers.Count > 0 && (LaborIsSelected || EmployeeIsSelected));
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace Enterprise.ViewModels
             this.SelectedStore.ShowSelected = !this.SelectedStore.ShowSelected; //switches the value to the opposite.
             // Clearing the selection lets the same row be tapped again to toggle it back. It also
             // means SelectStore returns early when it runs again with no new pick.
-            this.SelectedStore = (Store)null;
+            this.SelectedStore = null;
         }
 
         /// <summary>
@@ -200,10 +200,10 @@ namespace Enterprise.ViewModels
         private List<IntegerTableTypes> CreateIntegerTableTypes(List<int> storeNumbers)
         {
             List<IntegerTableTypes> integerTableTypesList = new List<IntegerTableTypes>();
-            foreach (int num in storeNumbers)
+            foreach (int storeNumber in storeNumbers)
             {
                 IntegerTableTypes integerTableTypes = new IntegerTableTypes();
-                integerTableTypes.ID = num;
+                integerTableTypes.ID = storeNumber;
                 integerTableTypesList.Add(integerTableTypes);
             }
             return integerTableTypesList;
