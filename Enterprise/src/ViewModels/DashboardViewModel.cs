@@ -424,7 +424,7 @@ namespace Enterprise.ViewModels
             ShowGroups = !groupsShowing;
             // The label names the action the button will perform, which is the opposite of the
             // current view.
-            GroupedOrAllText = GroupedOrAllText = ShowGroups ? "Show All Stores" : "Show Grouped Stores";
+            GroupedOrAllText = ShowGroups ? "Show All Stores" : "Show Grouped Stores";
         }
         public ICommand DateRangeChangedCommand { get; private set; }
 
