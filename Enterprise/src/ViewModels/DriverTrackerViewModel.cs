@@ -268,8 +268,7 @@ namespace Enterprise.ViewModels
             if (validStores?.Count > 0)
             {
                 StoreList = validStores;
-                var storeListFirstOrDefault = StoreList?.FirstOrDefault();
-                SelectedStore = storeListFirstOrDefault;
+                SelectedStore = StoreList?.FirstOrDefault();
             }
         }
 
@@ -366,8 +365,7 @@ namespace Enterprise.ViewModels
         ///</summary>
         async Task<string> GetCustomDomain()
         {
-            string result = await Application.Current.MainPage.DisplayPromptAsync("Enter Custom Domain:", "", "Submit", "Cancel");
-            return result;
+            return await Application.Current.MainPage.DisplayPromptAsync("Enter Custom Domain:", "", "Submit", "Cancel");
         }
 
         ///<summary>
