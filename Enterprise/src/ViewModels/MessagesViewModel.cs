@@ -175,9 +175,7 @@ namespace Enterprise.ViewModels
         private async Task ShowMore()
         {
             ShowMoreIsLoading = true;
-            // The compound assignment already increments; the outer assignment just stores that
-            // same value.
-            mailReq.CurrentPage = mailReq.CurrentPage += 1;
+            mailReq.CurrentPage += 1;
             // Uses the same shared request object, so the page size stays 5 and the total comes
             // from the initial load.
             MessagesPresentationModel model = InboxIsSelected ? await App.Service.GetInboxMailsAsync(mailReq) : await App.Service.GetMailAsync(mailReq);
