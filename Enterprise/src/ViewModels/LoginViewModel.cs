@@ -97,7 +97,7 @@ namespace Enterprise.ViewModels
             bool successfulLogin = Data != null ? Data.Value : false;
             // This compares against an exact server message string, so a wording change on the
             // server will break the flag.
-            LoginIncorrect = Data?.Message == "Email/Password is incorrect";
+            LoginIncorrect = Data?.Message == Service.LoginErrorMessage;
             if (successfulLogin)
             {
                 // Credentials are saved only on manual login with "remember" ticked, and cleared
